@@ -1,0 +1,10 @@
+namespace RemoteAssets
+{
+    /// <summary>
+    /// This type has no members.
+    /// </summary>
+    public class BundleManager
+    {
+        
+    }
+}
