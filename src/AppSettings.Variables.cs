@@ -4,11 +4,9 @@ using FullInspector;
 
 public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerializerSerializer> {
 
-  [Serializable]
   public partial class UISettings {
   }
 
-  [Serializable]
   public partial class EscBtnProcessorSettings {
   }
 }

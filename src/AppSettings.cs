@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using FullInspector;
+using MgCommonUtils = MageCommonTools.MgCommonTools;
 
 public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerializerSerializer> {
 

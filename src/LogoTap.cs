@@ -1,6 +1,5 @@
 using Beldero.Utils;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 public class LogoTap : MonoBehaviour {
 
@@ -49,7 +48,7 @@ public class LogoTap : MonoBehaviour {
 			__lockTap = false;
 		}));
 
-		StartCoroutine(StartCoroutineHelper.WaitForANumberOfFrames(2, ()=> {
+		StartCoroutine(CoroutineHandler.WaitForANumberOfFrames(2, ()=> {
 			var appState = GlobalSingletonBehaviour<AppState>.instance;
 		}));
 	}

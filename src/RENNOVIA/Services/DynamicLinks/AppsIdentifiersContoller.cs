@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Unity3dAzure.StorageServices;
 using UnityEngine;
 using UnityEngine.Analytics;
+using MgCommonUtils = MageCommonTools.MgCommonTools;
 
 namespace RENNOVIA.Services.DynamicLinks
 {

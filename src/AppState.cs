@@ -1,0 +1,62 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// App-wide state kept across scenes: the UI language.
+/// </summary>
+public class AppState : GlobalSingletonBehaviour<AppState> {
+	const string _LANG_PREFS_KEY = "mg_currentLang";
+
+	MageAppUILang _currentLang = MageAppUILang.none;
+
+	public MageAppUILang defaultLang {
+		get { return AppSettings.instance.ui.defaultLang; }
+	}
+
+	/// <summary>
+	/// The saved language while the app supports it. Until one is saved: the device language when
+	/// the app supports it, else the default language. Setting it saves it; a language the app does
+	/// not support is refused.
+	/// </summary>
+	public MageAppUILang currentLang {
+		get {
+			if (_currentLang == MageAppUILang.none) {
+				_currentLang = GetStartLang();
+			}
+			return _currentLang;
+		}
+		set {
+			if (!IsSupportedLang(value)) {
+				Debug.LogWarning("AppState: language '".AddTime() + value + "' is not supported!");
+				return;
+			}
+			_currentLang = value;
+			PlayerPrefs.SetString(_LANG_PREFS_KEY, value.ConvertToString());
+			PlayerPrefs.Save();
+		}
+	}
+
+	public string currentLangStr {
+		get { return currentLang.ConvertToString(); }
+	}
+
+	MageAppUILang GetStartLang() {
+		MageAppUILang lang;
+		if (Enum.TryParse(PlayerPrefs.GetString(_LANG_PREFS_KEY, string.Empty), out lang) && IsSupportedLang(lang)) {
+			return lang;
+		}
+		lang = RZ_SystemLanguage.GetLanguage();
+		return IsSupportedLang(lang) ? lang : defaultLang;
+	}
+
+	/// <summary>
+	/// A single-language app supports only its default language.
+	/// </summary>
+	static bool IsSupportedLang(MageAppUILang lang) {
+		AppSettings.UISettings ui = AppSettings.instance.ui;
+		if (lang == MageAppUILang.none || !Enum.IsDefined(typeof(MageAppUILang), lang)) {
+			return false;
+		}
+		return ui.isMultiLang ? ui.supportedLang.SafeGet(lang, false) : lang == ui.defaultLang;
+	}
+}

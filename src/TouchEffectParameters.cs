@@ -1,0 +1,6 @@
+/// <summary>
+/// Parameters of the effect a button plays when touched.
+/// </summary>
+[System.Serializable]
+public class TouchEffectParameters {
+}
