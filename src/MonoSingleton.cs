@@ -5,17 +5,7 @@ using UnityEngine;
 /// made on a new object named after the type when there is none.
 /// </summary>
 public class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T> {
-	static T _instance;
-
 	public static T Instance {
-		get {
-			if (_instance == null) {
-				_instance = Object.FindObjectOfType<T>();
-				if (_instance == null) {
-					_instance = new GameObject(typeof(T).Name).AddComponent<T>();
-				}
-			}
-			return _instance;
-		}
+		get { return Beldero.Utils.MonoBehaviourSingleton<T>.Instance; }
 	}
 }

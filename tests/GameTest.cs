@@ -28,10 +28,11 @@ public abstract class GameTest : IDisposable {
 
 	protected string Output { get { return output.ToString(); } }
 
-	/// <summary>Loads a scene of the example the way the start does.</summary>
+	/// <summary>Loads a scene of the example the way the start does, and runs its first frame.</summary>
 	protected void Start(int scene) {
 		Scenes.Register();
 		UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+		Player.Frame();
 		Player.Frame();
 	}
 
