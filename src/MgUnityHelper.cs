@@ -10,10 +10,14 @@ public static class MgUnityHelper {
 	}
 
 	/// <summary>
-	/// Loads Resources/&lt;subPath&gt;&lt;name&gt;; null when there is no such asset. Resources paths
-	/// carry no extension, so ext only names the asset's file type.
+	/// Loads Resources/&lt;subPath&gt;&lt;name&gt;. Resources paths carry no extension, so ext only
+	/// names the asset's file type. Throws when there is no such asset, so callers can fall back.
 	/// </summary>
 	public static T CreateFromResources<T>(string subPath, string name, string ext) where T : Object {
-		return Resources.Load<T>(subPath + name);
+		T asset = Resources.Load<T>(subPath + name);
+		if (asset == null) {
+			throw new System.IO.FileNotFoundException("No " + typeof(T).Name + " asset at Resources/" + subPath + name + ext);
+		}
+		return asset;
 	}
 }

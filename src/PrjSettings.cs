@@ -2,12 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Project settings of the active platform, from Resources/Settings/PrjSettings_&lt;platform&gt;
-/// when that asset exists, else the defaults below.
+/// Project settings of the active platform.
 /// </summary>
 public class PrjSettings : ScriptableObject {
-	const string _SUB_PATH = "Settings/";
-	const string _ASSET_NAME = "PrjSettings";
 
 	[Serializable]
 	public class PrjPlatformSettings {
@@ -20,10 +17,7 @@ public class PrjSettings : ScriptableObject {
 	public static PrjSettings instance {
 		get {
 			if (_instance == null) {
-				_instance = MgUnityHelper.CreateFromResources<PrjSettings>(_SUB_PATH, GetAssetNameToActivePlatform(_ASSET_NAME), ".asset");
-				if (_instance == null) {
-					_instance = ScriptableObject.CreateInstance<PrjSettings>();
-				}
+				_instance = ScriptableObject.CreateInstance<PrjSettings>();
 			}
 			return _instance;
 		}

@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,12 +21,28 @@ public abstract class GameTest : IDisposable {
 	}
 
 	/// <summary>A new start of the app: the same data folder, everything else new.</summary>
-	protected void Restart() {
+	protected void Restart(System.Action beforeStart = null) {
 		Player.Reset();
-		// A new process: the game's static fields start again from their initialisers.
-		foreach (var type in typeof(AppSettings).Assembly.GetTypes())
-			if (type.TypeInitializer != null && !type.ContainsGenericParameters && !(type.Namespace ?? "").StartsWith("UnityEngine"))
-				type.TypeInitializer.Invoke(null, null);
+		if (beforeStart != null) beforeStart();
+		// A new process: the game's static fields take their first values again (collections new and empty).
+		foreach (var pair in StaticsAtStart) {
+			var value = pair.Value is ICollection ? Activator.CreateInstance(pair.Value.GetType()) : pair.Value;
+			pair.Key.SetValue(null, value);
+		}
+	}
+
+	static List<KeyValuePair<FieldInfo, object>> staticsAtStart;
+	static List<KeyValuePair<FieldInfo, object>> StaticsAtStart {
+		get {
+			if (staticsAtStart != null) return staticsAtStart;
+			staticsAtStart = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (var type in typeof(AppSettings).Assembly.GetTypes()) {
+				if (type.ContainsGenericParameters || (type.Namespace ?? "").StartsWith("UnityEngine")) continue;
+				foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) staticsAtStart.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+			}
+			return staticsAtStart;
+		}
 	}
 
 	protected string Output { get { return output.ToString(); } }
