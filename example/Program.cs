@@ -64,6 +64,7 @@ public static class Program {
 		if (c is Slider) return "[slider " + ((Slider)c).value.ToString("0.00", CultureInfo.InvariantCulture) + "]";
 		if (c is Toggle) return "[toggle " + (((Toggle)c).isOn ? 1 : 0) + "]";
 		if (c is Camera) return "[camera size " + ((Camera)c).orthographicSize.ToString("0.00", CultureInfo.InvariantCulture) + " at " + c.transform.position + "]";
+		if (c is GUITexture) return "[fader alpha " + ((GUITexture)c).color.a.ToString("0.00", CultureInfo.InvariantCulture) + "]";
 		if (c is AudioSource) return "[audio volume " + ((AudioSource)c).volume.ToString("0.00", CultureInfo.InvariantCulture) + "]";
 		if (c is Transform) return null;
 		return "[" + c.GetType().Name + "]";

@@ -1,5 +1,6 @@
 // The scenes as a Unity project would hold them: objects, components and field wiring only.
 using System;
+using System.Collections.Generic;
 using Beldero.Utils;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -78,9 +79,78 @@ public static class Scenes {
 		scale.localScaleY = 1.5f;
 		scale.localScaleZ = 1;
 		Obj("ScreenCollider", null, typeof(BoxCollider), typeof(CreateScreenSizeCollider));
+		Screens(rateView: RateView());
 		var sync = Obj("Mover", null).AddComponent<SyncObjMovementToAnim>();
 		sync.objToMoveTr = Obj("Pencil", null).transform;
 		sync.syncAnimComp = intro;
 		sync.syncAnimSuffix = "Intro";
+	}
+
+	// The rate prompt: Yes behind the parental gate, No, the closer that also follows the gate and
+	// the return from the store, the mode's object and the stars.
+	static GameObject RateView() {
+		var view = Obj("RateDialog", null);
+		var yes = Obj("YesButton", view.transform, typeof(BoxCollider)).AddComponent<RateUIViewYesBtn>();
+		yes.widgetSettings.parentalGate = true;
+		yes.controlParticles = true;
+		yes.particlesComp = Obj("YesParticles", yes.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		var no = Obj("NoButton", view.transform, typeof(BoxCollider)).AddComponent<RateUIViewNoBtn>();
+		no.UIView = view;
+		no.UIViewMode = MageAppUIViewMode.ReviewView;
+		no.isHookEsc = true;
+		var closer = Obj("Closer", view.transform).AddComponent<CloseUIView>();
+		closer.UIView = view;
+		closer.UIViewMode = MageAppUIViewMode.ReviewView;
+		closer.gameObject.AddComponent<RateUIViewCloser>();
+		closer.gameObject.AddComponent<InvokeCloseUIView>().autoInvokeAfterPG = true;
+		var switcher = Obj("ModeObjects", view.transform).AddComponent<RateUIViewObjectSwitcher>();
+		switcher.pairs.dictionary = new Dictionary<RateUIViewDLCControl.ViewMode, GameObject> {
+			{ RateUIViewDLCControl.ViewMode.SafeShort, Obj("ShortText", switcher.transform, typeof(Text)) },
+			{ RateUIViewDLCControl.ViewMode.SafeLong, Obj("LongText", switcher.transform, typeof(Text)) },
+		};
+		var stars = Obj("Stars", view.transform).AddComponent<RateUIViewParticleStars>();
+		stars.startEffectObj = Obj("Lightning", stars.transform, typeof(Animation));
+		stars.startEffectObj.GetComponent<Animation>().clip = new AnimationClip { name = "Lightning", length = 0.5f };
+		stars.animClipName = "RateLightning";
+		stars.otherEffectsObj = Obj("Effects", stars.transform);
+		Obj("Sparks", stars.otherEffectsObj.transform, typeof(ParticleSystem));
+		Obj("Bits", stars.otherEffectsObj.transform, typeof(ParticleSystem));
+		view.SetActive(false);
+		var container = Obj("RateViewContainer", null).AddComponent<OpenUIView>();
+		container.modeUIView = MageAppUIViewMode.ReviewView;
+		container.UIView = view;
+		return view;
+	}
+
+	// The two screens the switcher shows one at a time.
+	static void Screens(GameObject rateView) {
+		var switcher = Obj("Screens", null).AddComponent<GameScreensSwitcher>();
+		var start = Obj("StartScreen", switcher.transform);
+		var controller = start.AddComponent<StartScreenController>();
+		Obj("LangEn", start.transform, typeof(BoxCollider)).AddComponent<SendLangChangedEvent>().lang = MageAppUILang.en;
+		Obj("LangRu", start.transform, typeof(BoxCollider)).AddComponent<SendLangChangedEvent>().lang = MageAppUILang.ru;
+		var title = Obj("Title", start.transform, typeof(Text)).AddComponent<UITextLangSwitcher>();
+		title.texts.allTexts = new Dictionary<MageAppUILang, string> {
+			{ MageAppUILang.none, "Draw the letters" },
+			{ MageAppUILang.ru, @"Рисуем\r\nбуквы" },
+		};
+		var grid = Obj("Grid", start.transform, typeof(SaveSubpathLangSwitcher));
+		controller.letterCells = new GameObject[33];
+		for (int i = 0; i < controller.letterCells.Length; i++) {
+			controller.letterCells[i] = Obj("Letter" + (i + 1), grid.transform, typeof(BoxCollider));
+			Obj("Contour", controller.letterCells[i].transform, typeof(ContourDrawable))
+				.GetComponent<ContourDrawable>().deriv_info.SrcPath = "Paintings/Letter" + (i + 1);
+		}
+		controller.finalEffectObj = Obj("FinalEffect", start.transform, typeof(ParticleSystem));
+		controller.finalEffectObj.SetActive(false);
+		var rate = Obj("RateButton", start.transform, typeof(BoxCollider)).AddComponent<OpenStartScreenUIView>();
+		rate.modeUIView = MageAppUIViewMode.ReviewView;
+		rate.UIView = rateView;
+		var uiLock = Obj("UILock", start.transform).AddComponent<LA_UIEventProxy>();
+		uiLock.viewTypes = new[] { MageAppUIViewMode.ReviewView, MageAppUIViewMode.CrossPromotionView };
+		uiLock.lockerObj = Obj("UILocker", uiLock.transform, typeof(BoxCollider));
+		start.SetActive(false);
+		switcher.startScreenObj = start;
+		switcher.drawScreenObj = DrawScreen.Build(switcher.transform);
 	}
 }

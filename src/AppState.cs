@@ -2,12 +2,50 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// App-wide state kept across scenes: the UI language.
+/// App-wide state kept across scenes: the UI language, the open UI views and the parental gate.
 /// </summary>
 public class AppState : GlobalSingletonBehaviour<AppState> {
 	const string _LANG_PREFS_KEY = "mg_currentLang";
 
 	MageAppUILang _currentLang = MageAppUILang.none;
+
+	/// <summary>
+	/// The modes of the UI views open now.
+	/// </summary>
+	public MageAppUIViewMode uiViewMode = MageAppUIViewMode.none;
+
+	/// <summary>
+	/// While set (the parental gate is shown), widgets ignore taps.
+	/// </summary>
+	public bool lockWidgets;
+
+	public readonly ParentalGateService parentalGateSvc = new ParentalGateService();
+
+	GameObject _uiContainer;
+
+	public bool isShowUIView {
+		get { return uiViewMode != MageAppUIViewMode.none; }
+	}
+
+	/// <summary>
+	/// The scene's parent of shown views, made when the scene first needs it.
+	/// </summary>
+	public GameObject uiContainer {
+		get {
+			if (_uiContainer == null) {
+				_uiContainer = new GameObject("_auto_UIContainer");
+			}
+			return _uiContainer;
+		}
+	}
+
+	/// <summary>
+	/// No view open and widgets unlocked, as at a scene's start.
+	/// </summary>
+	public void ResetState() {
+		uiViewMode = MageAppUIViewMode.none;
+		lockWidgets = false;
+	}
 
 	public MageAppUILang defaultLang {
 		get { return AppSettings.instance.ui.defaultLang; }

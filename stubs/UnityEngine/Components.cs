@@ -19,6 +19,7 @@ namespace UnityEngine {
 	public class Camera : Behaviour {
 		public float orthographicSize = 5;
 		public bool orthographic = true;
+		public float nearClipPlane = 0.3f;
 		public float aspect { get { return Screen.width / (float)Screen.height; } }
 		public static Camera main {
 			get {
@@ -111,6 +112,9 @@ namespace UnityEngine {
 		public bool isPlaying { get; private set; }
 		public bool isPaused { get; private set; }
 		public void Play() { isPlaying = true; isPaused = false; }
+		public void Play(bool withChildren) {
+			foreach (var p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }) p.Play();
+		}
 		public void Stop() { isPlaying = false; isPaused = false; }
 		public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
 		public void Clear() { }

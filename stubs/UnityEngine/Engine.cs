@@ -54,6 +54,11 @@ namespace UnityEngine {
 	public static class Screen {
 		public static int width { get; internal set; } = 1024;
 		public static int height { get; internal set; } = 768;
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+	}
+	public static class SleepTimeout {
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// While enabled, the Escape (Android back) key is broadcast as escapeTriggeredMsg.
+/// </summary>
+public class EscapeBtnProcessor : GlobalSingletonBehaviour<EscapeBtnProcessor> {
+	public const string escapeTriggeredMsg = "EscapeBtnProcessor.escapeTriggered";
+
+	static bool _enabled;
+
+	public static void Enable(bool value) {
+		_enabled = value;
+		if (value) {
+			Run(false);
+		}
+	}
+
+	void Update() {
+		if (_enabled && Input.GetKeyUp(KeyCode.Escape)) {
+			Messenger.Broadcast(escapeTriggeredMsg);
+		}
+	}
+}
