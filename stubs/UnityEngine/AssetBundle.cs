@@ -1,5 +1,0 @@
-// Stand-in for the Unity engine's AssetBundle: a downloaded bundle of assets.
-namespace UnityEngine {
-	public class AssetBundle : Object {
-	}
-}
