@@ -25,7 +25,7 @@ public class TouchOnLetter : ButtonWidget
             ScenarioUtilsProxy.FadeAllSounds(0.2f, 0);
       		var perspectivePrefabInGrid = gameObject.GetComponentInChildren<PersParamsInGrid>(true);
         
-		    if (scen != null)
+		    if (perspectivePrefabInGrid != null)
 			{
 				scen = Instantiate(perspectivePrefabInGrid.gameObject) as GameObject;
 				scen.SetActive(true);
