@@ -26,7 +26,13 @@ public static class Scenes {
 	}
 
 	static void Logo() {
-		Obj("Logo", null, typeof(BoxCollider), typeof(LogoTap), typeof(SceneFader));
+		var logo = Obj("Logo", null, typeof(BoxCollider), typeof(LogoTap), typeof(SceneFader), typeof(Animation));
+		logo.GetComponent<Animation>().AddClip(new AnimationClip { name = "LogoIntro", length = 2 }, "LogoIntro");
+		Obj("LogoScenario", null, typeof(ScenarioPlayer)).GetComponent<ScenarioPlayer>().source_code.lines = new[] {
+			"!---- the logo plays, then the game loads",
+			"anim Logo LogoIntro",
+			"wait 0.5",
+		};
 	}
 
 	static void Game() {

@@ -16,4 +16,15 @@ public class LogoTests : GameTest {
 		Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
 		Assert.NotNull(GameObject.Find("Main Camera"));
 	}
+
+	[Fact]
+	public void WithoutATapTheEndOfTheLogoScenarioLoadsTheGame() {
+		Start(0);
+		Player.Run(2.4f);
+		Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+		Player.Run(0.2f);
+		Assert.Contains("Analytics Logo {action=loaded}", Output);
+		Assert.DoesNotContain("skip", Output);
+		Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+	}
 }
