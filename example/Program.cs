@@ -65,7 +65,10 @@ public static class Program {
 		if (c is Toggle) return "[toggle " + (((Toggle)c).isOn ? 1 : 0) + "]";
 		if (c is Camera) return "[camera size " + ((Camera)c).orthographicSize.ToString("0.00", CultureInfo.InvariantCulture) + " at " + c.transform.position + "]";
 		if (c is GUITexture) return "[fader alpha " + ((GUITexture)c).color.a.ToString("0.00", CultureInfo.InvariantCulture) + "]";
-		if (c is AudioSource) return "[audio volume " + ((AudioSource)c).volume.ToString("0.00", CultureInfo.InvariantCulture) + "]";
+		if (c is AudioSource) {
+			var audio = (AudioSource)c;
+			return "[audio volume " + audio.volume.ToString("0.00", CultureInfo.InvariantCulture) + (audio.isPlaying ? " playing " + audio.clip.name : "") + "]";
+		}
 		if (c is Transform) return null;
 		return "[" + c.GetType().Name + "]";
 	}

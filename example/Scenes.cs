@@ -80,6 +80,7 @@ public static class Scenes {
 		scale.localScaleZ = 1;
 		Obj("ScreenCollider", null, typeof(BoxCollider), typeof(CreateScreenSizeCollider));
 		Screens(rateView: RateView());
+		InApp.Build();
 		var sync = Obj("Mover", null).AddComponent<SyncObjMovementToAnim>();
 		sync.objToMoveTr = Obj("Pencil", null).transform;
 		sync.syncAnimComp = intro;

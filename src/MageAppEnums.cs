@@ -45,3 +45,30 @@ public enum MageAppUIViewMode {
 	BuyFullVersionView = 4,
 	ReviewView = 8
 }
+
+/// <summary>
+/// Commands of the in-app view's buttons.
+/// </summary>
+public enum IAPAction {
+	Restore,
+	Purchase,
+	PurchasePick,
+	PurchaseAll,
+	PurchaseFull,
+	Close
+}
+
+/// <summary>
+/// Requests to the get-full-version view.
+/// </summary>
+public enum FVTAction {
+	CreateUIView
+}
+
+/// <summary>
+/// The prompts MainVoiceController plays: the in-app view's and the timed one.
+/// </summary>
+public enum PlayState {
+	inAppAudio,
+	inTimeAudio
+}

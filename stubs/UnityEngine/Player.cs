@@ -93,6 +93,7 @@ namespace UnityEngine {
 			PlayerPrefs.Unload();
 			Resources.cache.Clear();
 			RemoteSettings.Reset();
+			Purchasing.UnityPurchasing.Reset();
 		}
 
 		public static void RegisterScene(int index, string name, Action build) { scenes[index] = new KeyValuePair<string, Action>(name, build); }
