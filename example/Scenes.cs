@@ -1,6 +1,7 @@
 // The scenes as a Unity project would hold them: objects, components and field wiring only.
 using System;
 using System.Collections.Generic;
+using Beldero.Moonga;
 using Beldero.Utils;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -10,6 +11,7 @@ public static class Scenes {
 	public static void Register() {
 		Player.RegisterScene(0, "Logo", Logo);
 		Player.RegisterScene(1, "Game", Game);
+		Player.RegisterScene(2, "CharacterTest", TestScene.Build);
 	}
 
 	static GameObject Obj(string name, Transform parent, params Type[] components) {
@@ -145,6 +147,11 @@ public static class Scenes {
 		controller.letterCells = new GameObject[33];
 		for (int i = 0; i < controller.letterCells.Length; i++) {
 			controller.letterCells[i] = Obj("Letter" + (i + 1), grid.transform, typeof(BoxCollider));
+			controller.letterCells[i].AddComponent<TouchOnLetter>().letterIndex = i + 1;
+			// The cell's copy of its character, which plays before the game loads.
+			var persInGrid = Obj("PersInGrid", controller.letterCells[i].transform, typeof(PersParamsInGrid), typeof(ScenarioPlayer));
+			persInGrid.GetComponent<ScenarioPlayer>().source_code.lines = new[] { "wait 0.5" };
+			persInGrid.SetActive(false);
 			Obj("Contour", controller.letterCells[i].transform, typeof(ContourDrawable))
 				.GetComponent<ContourDrawable>().deriv_info.SrcPath = "Paintings/Letter" + (i + 1);
 		}
@@ -159,5 +166,6 @@ public static class Scenes {
 		start.SetActive(false);
 		switcher.startScreenObj = start;
 		switcher.drawScreenObj = DrawScreen.Build(switcher.transform);
+		GameRound.Build(switcher.drawScreenObj, GameObject.Find("RateViewContainer").GetComponent<OpenUIView>());
 	}
 }

@@ -165,12 +165,17 @@ namespace UnityEngine {
 		}
 		public void Stop() { foreach (var s in states) { s.enabled = false; s.time = 0; } }
 		public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
+		// Like the editor's, an added clip joins the serialized list, so copies of the object have it.
 		public void AddClip(AnimationClip clip, string newName) {
 			RemoveClip(newName);
+			if (clip.name != newName) clip = new AnimationClip { name = newName, length = clip.length };
+			m_Animations = m_Animations.Concat(new[] { clip }).ToArray();
 			states.Add(new AnimationState { name = newName, clip = clip });
 		}
-		public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
-		public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
+		public void RemoveClip(string clipName) {
+			m_Animations = m_Animations.Where(c => c == null || c.name != clipName).ToArray();
+			states.RemoveAll(s => s.name == clipName);
+		}
 		public int GetClipCount() { return states.Count; }
 		public AnimationClip GetClip(string name) { var s = this[name]; return s != null ? s.clip : null; }
 		// Clips here carry no curves, so sampling has nothing to apply.
