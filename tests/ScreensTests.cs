@@ -20,6 +20,8 @@ public class ScreensTests : GameTest {
 		Player.Run(0.3f);
 		Assert.Null(Find("StartScreen"));
 		Assert.NotNull(Find("DrawScreen"));
+		Player.Run(1f);
+		Assert.Equal(0f, FaderAlpha);
 
 		GameScreensSwitcher.LoadStartScreen();
 		Player.Run(0.5f);
