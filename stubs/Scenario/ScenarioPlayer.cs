@@ -16,7 +16,7 @@ public class ScenarioPlayer : MonoBehaviour {
 	public SourceCode source_code = new SourceCode();
 
 	// Variables are global: every scenario sees the same ones.
-	static readonly Dictionary<string, object> variables = new Dictionary<string, object>();
+	static Dictionary<string, object> variables = new Dictionary<string, object>();
 
 	public static void SetVar(string name, object value) { variables[name] = value; }
 
