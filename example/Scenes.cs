@@ -141,6 +141,7 @@ public static class Scenes {
 			Obj("Contour", controller.letterCells[i].transform, typeof(ContourDrawable))
 				.GetComponent<ContourDrawable>().deriv_info.SrcPath = "Paintings/Letter" + (i + 1);
 		}
+		RemoteData.Build(controller, grid.transform);
 		controller.finalEffectObj = Obj("FinalEffect", start.transform, typeof(ParticleSystem));
 		controller.finalEffectObj.SetActive(false);
 		var rate = Obj("RateButton", start.transform, typeof(BoxCollider)).AddComponent<OpenStartScreenUIView>();

@@ -161,6 +161,8 @@ public class AppDataLoader : DLCLoader
 
     protected override void DoAfterLoadingItem(string key, WWW www)
     {
+        // A failed download asks DLCLoader for another pass (RunServerLoader allows 5, 5 s apart).
+        _isRetryLoad = www == null || !string.IsNullOrEmpty(www.error);
         if (www != null && string.IsNullOrEmpty(www.error))
         {
             byte[] jsonBytes = www.bytes;

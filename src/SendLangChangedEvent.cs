@@ -1,5 +1,8 @@
+using RENNOVIA.Services.CrossPromotion;
+
 /// <summary>
-/// Language button: makes its language the current one and broadcasts langChangedMsg.
+/// Language button: makes its language the current one, broadcasts langChangedMsg and tells the
+/// CrossManager, which then loads the new language's promo icons.
 /// </summary>
 public class SendLangChangedEvent : ButtonWidget {
 	public const string langChangedMsg = "SendLangChangedEvent.langChanged";
@@ -14,6 +17,7 @@ public class SendLangChangedEvent : ButtonWidget {
 		appState.currentLang = lang;
 		if (appState.currentLang == lang) {
 			Messenger.Broadcast(langChangedMsg);
+			GlobalSingletonBehaviour<CrossManager>.instance.ChangedLanguage();
 		}
 	}
 }

@@ -1,8 +1,13 @@
+using System.Collections.Generic;
+using System.Linq;
+using RENNOVIA.Services.CrossPromotion;
 using UnityEngine;
 
 /// <summary>
 /// The start screen: shows what the game left for it (the full-version offer, the final effect),
-/// collects the grid's letter progress once per language, fades in and unlocks the UI.
+/// collects the grid's letter progress once per language, fades in and unlocks the UI. It shows the
+/// current language's promo icons in their grid positions and gives them back to the CrossManager
+/// before the scene changes.
 /// </summary>
 public class StartScreenController : MonoBehaviour {
 	/// <summary>
@@ -24,6 +29,12 @@ public class StartScreenController : MonoBehaviour {
 	public GameObject[] letterCells;
 	public ButtonWidget getFullVersionButton;
 	public GameObject finalEffectObj;
+	/// <summary>
+	/// Spots for promo icons, one per grid position: the first is position 1.
+	/// </summary>
+	public Transform[] promoSlots;
+
+	readonly List<PromoIconBehaviour> _shownIcons = new List<PromoIconBehaviour>();
 
 	public static void LockStartScreen(bool value) {
 		lockTouch = value;
@@ -38,13 +49,51 @@ public class StartScreenController : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// The ready icons go to the language's positions in the cross-promo state's order: the first
+	/// icon to the first position. They are placed again whenever that list changes. Nothing is
+	/// asked before the CrossManager is initialized: a language's app list is read only once.
+	/// </summary>
+	void PlacePromoIcons() {
+		CrossManager cross = GlobalSingletonBehaviour<CrossManager>.instance;
+		if (!cross.initialized) {
+			return;
+		}
+		List<PromoIconBehaviour> icons = cross.GetIconsForCurrentLanguage();
+		if (icons.SequenceEqual(_shownIcons)) {
+			return;
+		}
+		_shownIcons.Clear();
+		_shownIcons.AddRange(icons);
+		List<int> places = AppLinksDLCControl.GetPlaces(GlobalSingletonBehaviour<AppState>.instance.currentLang);
+		for (int i = 0; i < icons.Count && i < places.Count; i++) {
+			if (promoSlots == null || places[i] > promoSlots.Length || promoSlots[places[i] - 1] == null) {
+				continue;
+			}
+			icons[i].placementController.PlacePrefab(promoSlots[places[i] - 1]);
+			icons[i].animationController.Run();
+		}
+	}
+
+	void HidePromoIcons() {
+		GlobalSingletonBehaviour<CrossManager>.instance.HideAllActiveIcons();
+		_shownIcons.Clear();
+	}
+
 	void OnLangChanged() {
 		RegisterLettersProgress();
+		// the left language's icons go back, so the CrossManager can let them go
+		HidePromoIcons();
 	}
 
 	void Awake() {
 		LockStartScreen(false);
 		Messenger.AddListener(SendLangChangedEvent.langChangedMsg, OnLangChanged);
+		GameScreensSwitcher.beforeSceneChangesEvent += HidePromoIcons;
+	}
+
+	void Update() {
+		PlacePromoIcons();
 	}
 
 	void Start() {
@@ -69,6 +118,7 @@ public class StartScreenController : MonoBehaviour {
 	}
 
 	void OnDestroy() {
+		GameScreensSwitcher.beforeSceneChangesEvent -= HidePromoIcons;
 		if (Messenger.eventTable.ContainsKey(SendLangChangedEvent.langChangedMsg)) {
 			Messenger.RemoveListener(SendLangChangedEvent.langChangedMsg, OnLangChanged);
 		}

@@ -21,9 +21,10 @@ namespace UnityEngine {
 
 		internal static string Route(string url) {
 			Uri uri;
-			string target;
-			if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || !Player.WebHosts.TryGetValue(uri.Host, out target)) return url;
-			return target.TrimEnd('/') + uri.PathAndQuery;
+			if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) return url;
+			// Host names are not case-sensitive.
+			string target = Player.WebHosts.FirstOrDefault(h => string.Equals(h.Key, uri.Host, StringComparison.OrdinalIgnoreCase)).Value;
+			return target == null ? url : target.TrimEnd('/') + uri.PathAndQuery;
 		}
 
 		public HttpExchange(string url, string method, Dictionary<string, string> requestHeaders) {

@@ -38,6 +38,16 @@ namespace UnityEngine {
 				}
 				return list;
 			}
+			// Transform and Animation are enumerable, yet a prefab sets their fields like any component's.
+			protected override JsonContract CreateContract(Type t) {
+				return typeof(Object).IsAssignableFrom(t) ? CreateObjectContract(t) : base.CreateContract(t);
+			}
+			// Like Unity's serializer, a [Serializable] class without a parameterless constructor is made without one.
+			protected override JsonObjectContract CreateObjectContract(Type t) {
+				var c = base.CreateObjectContract(t);
+				if (c.DefaultCreator == null && t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false)) c.DefaultCreator = () => New(t);
+				return c;
+			}
 			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms) {
 				var p = base.CreateProperty(member, ms);
 				p.Writable = true;
@@ -102,12 +112,15 @@ namespace UnityEngine {
 			foreach (var f in SerializedFields(o.GetType())) {
 				var ft = f.FieldType;
 				if (f.GetValue(o) != null || !ft.IsClass || ft.IsAbstract || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft)
-					|| !ft.IsDefined(typeof(SerializableAttribute), false) || typeof(Delegate).IsAssignableFrom(ft) || ft.IsArray
-					|| ft.GetConstructor(Type.EmptyTypes) == null) continue;
-				var v = Activator.CreateInstance(ft);
+					|| !ft.IsDefined(typeof(SerializableAttribute), false) || typeof(Delegate).IsAssignableFrom(ft) || ft.IsArray) continue;
+				var v = New(ft);
 				FillSerializable(v, depth + 1);
 				f.SetValue(o, v);
 			}
+		}
+
+		internal static object New(Type t) {
+			return t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		/// <summary>A prefab JSON: {"name","active","components":[{"type":..}],"children":[..]}, built outside the scene.</summary>
