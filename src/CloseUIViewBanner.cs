@@ -1,5 +1,4 @@
 using RENNOVIA.Services.CrossPromotion;
-using UnityEngine;
 
 /// <summary>
 /// Closes a promo banner: the banner hides itself back under the CrossManager (it stays loaded for

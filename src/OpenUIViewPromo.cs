@@ -1,6 +1,5 @@
 using RemoteAssets.CrossManagement.Utils;
 using RENNOVIA.Services.CrossPromotion;
-using UnityEngine;
 
 /// <summary>
 /// The button of a promo icon: opens the icon's banner as a UI view, the loaded one when it is

@@ -118,8 +118,8 @@ public class CrossPromotionTests : RemoteTest {
 
 	[Fact]
 	public void AppListLeavesOutTheAppItselfOtherLanguagesAndRepeatsAndFallsBackToNone() {
-		Directory.CreateDirectory(Path.Combine(dataDir, CrossPromoState.nestedFolder));
-		File.WriteAllText(CrossPromoState.localResource, ("{'_codeVersion':1,'_languages':[{'lang':'ru','apps':[{'appTag':'shapes'}]},{'lang':'none','apps':"
+		Directory.CreateDirectory(Path.Combine(dataDir, "svc-cross-promo"));
+		File.WriteAllText(Path.Combine(dataDir, "svc-cross-promo/crosspromostate-1.json"), ("{'_codeVersion':1,'_languages':[{'lang':'ru','apps':[{'appTag':'shapes'}]},{'lang':'none','apps':"
 			+ "[{'appTag':'letters'},{'appTag':'shapes','languages':['ru']},{'appTag':'numbers'},{'appTag':''},{'appTag':'numbers'},{'appTag':'dots'}]}]}").Replace('\'', '"'));
 		GlobalSingletonBehaviour<AppsIdentifiersContoller>.Run(false);
 		string Tags(MageAppUILang lang) { return string.Join(",", CrossPromoStateController.instance.GetAppList(lang).Select(a => a.appTag)); }

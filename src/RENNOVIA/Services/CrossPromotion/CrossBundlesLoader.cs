@@ -178,14 +178,15 @@ namespace RENNOVIA.Services.CrossPromotion
 			string objName = StringUtility.GetBannerObjName(request.appTag, request.lang);
 			PromoIconBehaviour icon;
 			GameObject prefab = LoadPrefab(bundle, objName);
-			if (prefab == null || !_icons.TryGetValue(StringUtility.GetIconObjName(request.appTag, request.lang), out icon) || icon == null)
+			PromoBannerBehaviour template = prefab != null ? prefab.GetComponent<PromoBannerBehaviour>() : null;
+			if (template == null || !_icons.TryGetValue(StringUtility.GetIconObjName(request.appTag, request.lang), out icon) || icon == null)
 			{
 				return;
 			}
 
 			// The banner hands its tag to its open button when it wakes up, so the tag goes on the
 			// loaded asset before the copy is made.
-			prefab.GetComponent<PromoBannerBehaviour>().appTag = request.appTag;
+			template.appTag = request.appTag;
 			GameObject bannerObj = Instantiate(prefab, transform);
 			bannerObj.name = objName;
 

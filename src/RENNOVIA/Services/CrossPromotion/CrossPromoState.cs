@@ -12,13 +12,13 @@ namespace RENNOVIA.Services.CrossPromotion
 	[Serializable]
 	public class CrossPromoState : MgBaseJSONData<CrossPromoState>
 	{
-		public const int revision = 1;
-		public const string nestedFolder = "svc-cross-promo";
+		private const int revision = 1;
+		private const string nestedFolder = "svc-cross-promo";
 
 		/// <summary>
 		/// "crosspromostate-1": changing revision renames both the local and the remote file.
 		/// </summary>
-		public static string assetName
+		private static string assetName
 		{
 			get
 			{
@@ -34,7 +34,7 @@ namespace RENNOVIA.Services.CrossPromotion
 			}
 		}
 
-		public static string localResource
+		private static string localResource
 		{
 			get
 			{
