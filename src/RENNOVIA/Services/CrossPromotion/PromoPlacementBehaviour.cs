@@ -2,9 +2,9 @@ using UnityEngine;
 
 namespace RENNOVIA.Services.CrossPromotion {
 	/// <summary>
-	/// Puts a promo prefab in place: under a parent, scaled to fit a target size (or to a fixed scale),
-	/// then kept within the target camera's view. An icon sits on its parent's spot, a banner in the
-	/// middle of the view; both keep their own depth. Every placement raises UpdatePlacementEvent.
+	/// Puts a promo prefab in place: on its parent's spot at its own depth, scaled to fit a target size
+	/// (or to a fixed scale), then kept within the target camera's view. Every placement raises
+	/// UpdatePlacementEvent.
 	/// </summary>
 	public class PromoPlacementBehaviour {
 
@@ -17,7 +17,6 @@ namespace RENNOVIA.Services.CrossPromotion {
 		private Bounds _prefabBounds;
 		private Vector3 _localCenter;	// bounds centre in the prefab's own space
 		private Vector3 _unscaledSize;	// bounds size at scale one
-		private bool _isBanner;
 
 		public PromoPlacementBehaviour(Transform tr) {
 			_tr = tr;
@@ -46,9 +45,9 @@ namespace RENNOVIA.Services.CrossPromotion {
 			_defaultValues = new PromoPrefabScalingSettings(settings);
 		}
 
+		// banners and icons are measured alike
 		public void UpdateBounds(Bounds bounds, bool isBanner) {
 			_prefabBounds = bounds;
-			_isBanner = isBanner;
 			_localCenter = _tr.InverseTransformPoint(bounds.center);
 			Vector3 scale = _tr.lossyScale;
 			_unscaledSize = new Vector3(Div(bounds.size.x, scale.x), Div(bounds.size.y, scale.y), Div(bounds.size.z, scale.z));
@@ -59,10 +58,6 @@ namespace RENNOVIA.Services.CrossPromotion {
 			_tr.SetParent(parent, false);
 			_tr.localRotation = Quaternion.identity;
 			_tr.localPosition = new Vector3(0, 0, _tr.localPosition.z);
-			if(_isBanner && targetCamera != null) {
-				Vector3 center = targetCamera.transform.position;
-				_tr.position = new Vector3(center.x, center.y, _tr.position.z);
-			}
 
 			if(cfg.scaleToGivenSize && _unscaledSize.x > 0 && _unscaledSize.y > 0) {
 				// for example a 2 x 1 prefab fitted into 1 x 1 gets scale 0.5, unless maxScale is lower
