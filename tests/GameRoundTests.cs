@@ -164,4 +164,18 @@ public class GameRoundTests : GameTest {
 		Player.Run(1f);
 		Assert.NotNull(Find("StartScreen"));
 	}
+
+	[Fact]
+	public void CharacterTestSceneRunsTheTappedCharactersDrawingAndGoesBack() {
+		Start(2);
+		Tap("KOSHKA");
+		Player.Run(0.6f);
+		Assert.NotNull(Find("PersContainer/KOSHKA(Clone)"));
+		Assert.NotNull(Find("DRAW(Clone)"));
+		Assert.NotNull(Camera.main.GetComponent<Animation>().GetClip("CamPlay"));
+		Tap("HomeButton");
+		Player.Run(0.6f);
+		Assert.NotNull(Find("TestStartScreen"));
+		Assert.Null(Find("PersContainer"));
+	}
 }
