@@ -5,7 +5,8 @@ using UnityEngine;
 public static class InApp {
 	/// <summary>
 	/// Adds the products, the store's proxy, the purchase analytics, the voice prompts and the locks
-	/// to scene 1. Call it once the screens are built: the locks go on the start screen, and the state
+	/// to scene 1. Call it once the screens and the app data loader are built: the locks go on the start
+	/// screen's cells and start after the loader has read the saved free-letter counts, and the state
 	/// reset sits on the screens' switcher, whose object starts before the start screen.
 	/// </summary>
 	public static void Build() {
@@ -21,12 +22,15 @@ public static class InApp {
 		voice.GetComponent<AudioSource>().playOnAwake = false;
 		voice.AddComponent<MainVoiceController>();
 
-		// The first letter past the free ones (6 by default) wears the lock; the full-version offer
-		// opens the same view and asks the store at once.
+		// Every cell wears a lock, just in front of it so that it takes the cell's taps; the lock shows
+		// only past the free letters. The full-version offer opens the same view and asks the store at once.
 		var start = switcher.startScreenObj.transform;
-		var letterLock = new GameObject("LockButton", typeof(BoxCollider), typeof(IAPUILockButtonWithUA));
-		letterLock.transform.SetParent(start.Find("Grid/Letter7"), false);
-		letterLock.GetComponent<IAPUILockButtonWithUA>().letterIndex = 7;
+		foreach (var cell in start.GetComponentsInChildren<TouchOnLetter>(true)) {
+			var letterLock = new GameObject("LockButton", typeof(BoxCollider));
+			letterLock.transform.SetParent(cell.transform, false);
+			letterLock.transform.localPosition = new Vector3(0, 0, -0.1f);
+			letterLock.AddComponent<IAPUILockButtonWithUA>().letterIndex = cell.letterIndex;
+		}
 		var offer = new GameObject("FullVersionOffer", typeof(BoxCollider), typeof(IAPUILockButton));
 		offer.transform.SetParent(start, false);
 		var autoPurchase = new GameObject("AutoPurchase", typeof(IAPUIAutoPurchase));

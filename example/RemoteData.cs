@@ -9,22 +9,27 @@ public static class RemoteData {
 
 	/// <summary>
 	/// The app data loader, the sister-app links, the cross-promo state and manager, and the start
-	/// screen's promo slots: one per grid position, laid out row by row over the grid.
+	/// screen's promo slots: one per grid position, over the grid's cells.
 	/// </summary>
-	public static void Build(StartScreenController startScreen, Transform grid) {
+	public static void Build(StartScreenController startScreen, Transform parent) {
 		new GameObject("AppDataLoader", typeof(RunAppDataLoader));
 		new GameObject("AppLinks", typeof(AppsIdentifiersContoller));
 		new GameObject("CrossPromoState", typeof(CrossPromoStateController));
 		new GameObject("CrossPromo", typeof(CrossManager));
 
 		var slots = new GameObject("PromoSlots").transform;
-		slots.SetParent(grid, false);
+		slots.SetParent(parent, false);
 		startScreen.promoSlots = new Transform[GridPositions];
 		for (int i = 0; i < GridPositions; i++) {
 			var slot = new GameObject("PromoSlot" + (i + 1)).transform;
 			slot.SetParent(slots, false);
-			slot.localPosition = new Vector3(-4.9f + 1.4f * (i % GridColumns), 3.2f - 1.4f * (i / GridColumns), -0.5f);
+			slot.localPosition = GridPosition(i) + new Vector3(0, 0, -0.5f);
 			startScreen.promoSlots[i] = slot;
 		}
+	}
+
+	/// <summary>The grid's positions row by row: index 0 is position 1.</summary>
+	public static Vector3 GridPosition(int index) {
+		return new Vector3(-4.9f + 1.4f * (index % GridColumns), 3.2f - 1.4f * (index / GridColumns), 0);
 	}
 }

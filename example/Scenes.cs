@@ -131,6 +131,24 @@ public static class Scenes {
 		return view;
 	}
 
+	// A language's letter grid, inactive: a cell a letter of its alphabet (its length from the alphabet data).
+	static GameObject Grid(string name, MageAppUILang lang, Transform parent) {
+		var grid = Obj(name, parent, typeof(SaveSubpathLangSwitcher));
+		grid.SetActive(false);
+		int length = AlphabetsData.GetAlphabetLength(lang);
+		for (int i = 0; i < length; i++) {
+			var cell = Obj("Letter" + (i + 1), grid.transform, typeof(BoxCollider));
+			cell.transform.localPosition = RemoteData.GridPosition(i);
+			cell.AddComponent<TouchOnLetter>().letterIndex = i + 1;
+			// The cell's copy of its character, which plays before the game loads.
+			var persInGrid = Obj("PersInGrid", cell.transform, typeof(PersParamsInGrid), typeof(ScenarioPlayer));
+			persInGrid.GetComponent<ScenarioPlayer>().source_code.lines = new[] { "wait 0.5" };
+			persInGrid.SetActive(false);
+			Obj("Contour", cell.transform, typeof(ContourDrawable)).GetComponent<ContourDrawable>().deriv_info.SrcPath = "Paintings/Letter" + (i + 1);
+		}
+		return grid;
+	}
+
 	// The two screens the switcher shows one at a time.
 	static void Screens(GameObject rateView) {
 		var switcher = Obj("Screens", null).AddComponent<GameScreensSwitcher>();
@@ -143,19 +161,12 @@ public static class Scenes {
 			{ MageAppUILang.none, "Draw the letters" },
 			{ MageAppUILang.ru, @"Рисуем\r\nбуквы" },
 		};
-		var grid = Obj("Grid", start.transform, typeof(SaveSubpathLangSwitcher));
-		controller.letterCells = new GameObject[33];
-		for (int i = 0; i < controller.letterCells.Length; i++) {
-			controller.letterCells[i] = Obj("Letter" + (i + 1), grid.transform, typeof(BoxCollider));
-			controller.letterCells[i].AddComponent<TouchOnLetter>().letterIndex = i + 1;
-			// The cell's copy of its character, which plays before the game loads.
-			var persInGrid = Obj("PersInGrid", controller.letterCells[i].transform, typeof(PersParamsInGrid), typeof(ScenarioPlayer));
-			persInGrid.GetComponent<ScenarioPlayer>().source_code.lines = new[] { "wait 0.5" };
-			persInGrid.SetActive(false);
-			Obj("Contour", controller.letterCells[i].transform, typeof(ContourDrawable))
-				.GetComponent<ContourDrawable>().deriv_info.SrcPath = "Paintings/Letter" + (i + 1);
-		}
-		RemoteData.Build(controller, grid.transform);
+		// One grid a language, each cell in its grid position; the controller turns on the current one.
+		controller.langGrids = new Dictionary<MageAppUILang, GameObject> {
+			{ MageAppUILang.en, Grid("GridEn", MageAppUILang.en, start.transform) },
+			{ MageAppUILang.ru, Grid("GridRu", MageAppUILang.ru, start.transform) },
+		};
+		RemoteData.Build(controller, start.transform);
 		controller.finalEffectObj = Obj("FinalEffect", start.transform, typeof(ParticleSystem));
 		controller.finalEffectObj.SetActive(false);
 		var rate = Obj("RateButton", start.transform, typeof(BoxCollider)).AddComponent<OpenStartScreenUIView>();

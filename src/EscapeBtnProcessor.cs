@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// While enabled, the Escape (Android back) key is broadcast as escapeTriggeredMsg.
+/// While enabled, the Escape (Android back) key is broadcast as escapeTriggeredMsg: in LateUpdate, after
+/// an open view's own Escape hook has taken the key (Input.ResetInputAxes).
 /// </summary>
 public class EscapeBtnProcessor : GlobalSingletonBehaviour<EscapeBtnProcessor> {
 	public const string escapeTriggeredMsg = "EscapeBtnProcessor.escapeTriggered";
@@ -15,7 +16,7 @@ public class EscapeBtnProcessor : GlobalSingletonBehaviour<EscapeBtnProcessor> {
 		}
 	}
 
-	void Update() {
+	void LateUpdate() {
 		if (_enabled && Input.GetKeyUp(KeyCode.Escape)) {
 			Messenger.Broadcast(escapeTriggeredMsg);
 		}

@@ -36,8 +36,15 @@ public class IAPUILockButton : ButtonWidget {
 		}
 	}
 
+	/// <summary>
+	/// Whether the lock shows: while the current language's product is not bought.
+	/// </summary>
+	protected virtual bool locks {
+		get { return !InAppProducts.instance.GetUnlock(productId); }
+	}
+
 	void RefreshLock() {
-		gameObject.SetActive(!InAppProducts.instance.GetUnlock(productId));
+		gameObject.SetActive(locks);
 	}
 
 	void SetStoreCommands(bool canExecute) {
@@ -54,14 +61,12 @@ public class IAPUILockButton : ButtonWidget {
 			Messenger.AddListener<bool>("mg_iapReqProductComplete", SetStoreCommands);
 			Messenger.AddListener<IAPAction, string>("mg_iapUICommand", OnUICommand);
 			Messenger.AddListener<IAPAction, string, bool, string>("mg_iapActionComplete", OnActionComplete);
-			Messenger.AddListener<bool>("mg_iapUIViewAfterClose", OnUIViewAfterClose);
 			return;
 		}
 		Messenger.RemoveListener<bool>("mg_iapShowUIView", OnShowUIView);
 		Messenger.RemoveListener<bool>("mg_iapReqProductComplete", SetStoreCommands);
 		Messenger.RemoveListener<IAPAction, string>("mg_iapUICommand", OnUICommand);
 		Messenger.RemoveListener<IAPAction, string, bool, string>("mg_iapActionComplete", OnActionComplete);
-		Messenger.RemoveListener<bool>("mg_iapUIViewAfterClose", OnUIViewAfterClose);
 	}
 
 	//
@@ -115,6 +120,9 @@ public class IAPUILockButton : ButtonWidget {
 		}
 	}
 
+	/// <summary>
+	/// Every lock follows a closed view's purchases; the one that opened it also lets it go.
+	/// </summary>
 	void OnUIViewAfterClose(bool refreshedPurchases) {
 		Join(false);
 		if (_autoPurchaseCopy != null) {
@@ -146,6 +154,7 @@ public class IAPUILockButton : ButtonWidget {
 
 	protected override void DoAwake() {
 		Messenger.AddListener(SendLangChangedEvent.langChangedMsg, OnLangChanged);
+		Messenger.AddListener<bool>("mg_iapUIViewAfterClose", OnUIViewAfterClose);
 	}
 
 	protected override void DoStart() {
@@ -157,6 +166,9 @@ public class IAPUILockButton : ButtonWidget {
 		if (Messenger.eventTable.ContainsKey(SendLangChangedEvent.langChangedMsg)) {
 			Messenger.RemoveListener(SendLangChangedEvent.langChangedMsg, OnLangChanged);
 		}
+		if (Messenger.eventTable.ContainsKey("mg_iapUIViewAfterClose")) {
+			Messenger.RemoveListener<bool>("mg_iapUIViewAfterClose", OnUIViewAfterClose);
+		}
 	}
 }
 
@@ -165,4 +177,11 @@ public class IAPUILockButton : ButtonWidget {
 /// </summary>
 public class IAPUILockButtonWithUA : IAPUILockButton {
 	public int letterIndex;
+
+	/// <summary>
+	/// A letter within the free ones (FreeItemsDLCControl) wears no lock.
+	/// </summary>
+	protected override bool locks {
+		get { return base.locks && letterIndex > FreeItemsDLCControl.NumberOfFreeItems; }
+	}
 }

@@ -9,6 +9,15 @@ public class SendLangChangedEvent : ButtonWidget {
 
 	public MageAppUILang lang;
 
+	/// <summary>
+	/// Refused under the same locks as the grid's letters: a scroll drag, the start-screen lock, an
+	/// open view or the parental gate.
+	/// </summary>
+	protected override bool DoBreakTouch() {
+		return base.DoBreakTouch() || ReactToScrollDrag.NoTouch || StartScreenController.lockTouch
+			|| LA_UIEventProxyState.AnyOfAllLocks;
+	}
+
 	protected override void DoTouch() {
 		AppState appState = GlobalSingletonBehaviour<AppState>.instance;
 		if (appState.currentLang == lang) {

@@ -5,9 +5,9 @@ using UnityEngine;
 
 /// <summary>
 /// The start screen: shows what the game left for it (the full-version offer, the final effect),
-/// collects the grid's letter progress once per language, fades in and unlocks the UI. It shows the
-/// current language's promo icons in their grid positions and gives them back to the CrossManager
-/// before the scene changes.
+/// shows the current language's grid and collects its letter progress once per language, fades in
+/// and unlocks the UI. It shows the current language's promo icons in their grid positions and gives
+/// them back to the CrossManager before the scene changes.
 /// </summary>
 public class StartScreenController : MonoBehaviour {
 	/// <summary>
@@ -24,9 +24,10 @@ public class StartScreenController : MonoBehaviour {
 	public static bool lockTouch;
 
 	/// <summary>
-	/// The grid's cells in letter order: the first is letter 1.
+	/// Each language's letter grid, inactive in the scene: only the current language's is shown, so its
+	/// cells wake up, and take their painting paths, in their own language.
 	/// </summary>
-	public GameObject[] letterCells;
+	public Dictionary<MageAppUILang, GameObject> langGrids;
 	public ButtonWidget getFullVersionButton;
 	public GameObject finalEffectObj;
 	/// <summary>
@@ -40,12 +41,21 @@ public class StartScreenController : MonoBehaviour {
 		lockTouch = value;
 	}
 
+	GameObject ShowLangGrid() {
+		MageAppUILang lang = GlobalSingletonBehaviour<AppState>.instance.currentLang;
+		foreach (var pair in langGrids) {
+			pair.Value.SetActive(pair.Key == lang);
+		}
+		return langGrids.SafeGet(lang, null);
+	}
+
 	void RegisterLettersProgress() {
-		if (!GameProgress.NeedToGetLangProgress) {
+		GameObject grid = ShowLangGrid();
+		if (!GameProgress.NeedToGetLangProgress || grid == null) {
 			return;
 		}
-		for (int i = 0; i < letterCells.Length; i++) {
-			GameProgress.RegisterLetterState(i + 1, ObjectDrawState.UserPaintingExists(letterCells[i], true));
+		foreach (TouchOnLetter cell in grid.GetComponentsInChildren<TouchOnLetter>()) {
+			GameProgress.RegisterLetterState(cell.letterIndex, ObjectDrawState.UserPaintingExists(cell.gameObject, true));
 		}
 	}
 
@@ -88,6 +98,7 @@ public class StartScreenController : MonoBehaviour {
 
 	void Awake() {
 		LockStartScreen(false);
+		ShowLangGrid();
 		Messenger.AddListener(SendLangChangedEvent.langChangedMsg, OnLangChanged);
 		GameScreensSwitcher.beforeSceneChangesEvent += HidePromoIcons;
 	}
@@ -118,6 +129,8 @@ public class StartScreenController : MonoBehaviour {
 	}
 
 	void OnDestroy() {
+		// the screen is gone with its lock: what the next screen holds takes taps
+		LockStartScreen(false);
 		GameScreensSwitcher.beforeSceneChangesEvent -= HidePromoIcons;
 		if (Messenger.eventTable.ContainsKey(SendLangChangedEvent.langChangedMsg)) {
 			Messenger.RemoveListener(SendLangChangedEvent.langChangedMsg, OnLangChanged);

@@ -157,7 +157,7 @@ public class GameRoundTests : GameTest {
 		StartGameAt(4, false);
 		Player.Run(3f);
 		Player.KeyUp(KeyCode.Escape);
-		Player.Frame();
+		Player.Run(0.1f);
 		Assert.NotNull(Find("RateDialog"));
 		Assert.Null(Find("GameButtons"));
 		Tap("NoButton");

@@ -133,7 +133,7 @@ public class InAppTests : GameTest {
 		StartGame();
 		Assert.Null(Find("LockButton"));
 		Tap("LangRu");
-		Tap("LockButton");
+		Tap("Letter7");
 		Assert.Null(Find("PickEnButton"));
 		Assert.NotNull(Find("PickRuButton"));
 		UnityPurchasing.testOnlyAnswersPaid = true;
@@ -180,5 +180,30 @@ public class InAppTests : GameTest {
 		Assert.False(AppState.instance.lockWidgets);
 		Tap("LockButton");
 		Assert.NotNull(Find("InAppView"));
+	}
+
+	[Fact]
+	public void PaidLetterOpensTheViewAndNeverTheRound() {
+		StartGame();
+		Assert.Null(Find("Letter6/LockButton"));
+		Tap("Letter8");
+		Player.Run(1f);
+		Assert.NotNull(Find("InAppView"));
+		Assert.NotNull(Find("StartScreen"));
+		Assert.DoesNotContain("Letters_en", Output);
+	}
+
+	[Fact]
+	public void BuyButtonInARoundOpensTheViewAndEscapeClosesIt() {
+		StartGame();
+		Tap("Letter1");
+		Player.Run(3f);
+		Tap("BuyButton");
+		Player.Frame();
+		Assert.NotNull(Find("InAppView"));
+		Player.KeyUp(KeyCode.Escape);
+		Player.Run(1f);
+		Assert.Null(Find("InAppView"));
+		Assert.NotNull(Find("DrawScreen"));
 	}
 }

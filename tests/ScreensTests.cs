@@ -57,6 +57,20 @@ public class ScreensTests : GameTest {
 	}
 
 	[Fact]
+	public void EachLanguageShowsItsOwnGridReadingItsOwnPaintings() {
+		Directory.CreateDirectory(Path.Combine(dataDir, "Paintings"));
+		File.WriteAllText(Path.Combine(dataDir, "Paintings/Letter1.png"), "");
+		Start(1);
+		Assert.Equal(26, Find("GridEn").GetComponentsInChildren<TouchOnLetter>().Length);
+		Assert.False(GameProgress.GetLetterProgress(1));
+		Player.Tap(Find("LangRu"));
+		Player.Frame();
+		Assert.Null(Find("GridEn"));
+		Assert.Equal(33, Find("GridRu").GetComponentsInChildren<TouchOnLetter>().Length);
+		Assert.True(GameProgress.GetLetterProgress(1));
+	}
+
+	[Fact]
 	public void StartScreenCollectsPaintedLettersShowsTheFinalEffectAndUnlocks() {
 		Directory.CreateDirectory(Path.Combine(dataDir, "Paintings"));
 		File.WriteAllText(Path.Combine(dataDir, "Paintings/Letter2_en.png"), "");
@@ -86,8 +100,10 @@ public class ScreensTests : GameTest {
 		Assert.True(LA_UIEventProxyState.isLocked);
 		Assert.NotNull(Find("UILock/UILocker"));
 		Player.Tap(Find("RateButton"));
+		Player.Tap(Find("LangRu"));
 		Player.Frame();
 		Assert.Equal(1, opened);
+		Assert.Equal(MageAppUILang.en, AppStateProxy.CurrentLang);
 
 		Player.Tap(Find("YesButton"));
 		Player.Frame();

@@ -94,6 +94,10 @@ namespace UnityEngine {
 	public class BoxCollider : Collider {
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
+		// The box in the world (rotation left out): where the host's touch finds it.
+		internal Bounds worldBounds {
+			get { var s = transform.lossyScale; return new Bounds(transform.TransformPoint(center), new Vector3(Math.Abs(s.x * size.x), Math.Abs(s.y * size.y), Math.Abs(s.z * size.z))); }
+		}
 	}
 
 	public class TextMesh : Component {

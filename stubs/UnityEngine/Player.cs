@@ -125,7 +125,7 @@ namespace UnityEngine {
 			keysUp.Clear(); keysUp.UnionWith(pendingKeys); pendingKeys.Clear();
 			guiClicks.Clear(); guiClicks.AddRange(pendingGuiClicks); pendingGuiClicks.Clear();
 			foreach (var go in pendingTaps.ToArray())
-				if (go.activeInHierarchy) go.SendMessage("OnMouseDownMT", null, SendMessageOptions.DontRequireReceiver);
+				if (go.activeInHierarchy) TouchTarget(go).SendMessage("OnMouseDownMT", null, SendMessageOptions.DontRequireReceiver);
 			pendingTaps.Clear();
 			Each("Update");
 			StepCoroutines(false);
@@ -147,6 +147,25 @@ namespace UnityEngine {
 			if (pendingScene.HasValue) LoadPendingScene();
 			time += FrameTime * Time.timeScale;
 			frameCount++;
+		}
+
+		/// <summary>
+		/// Like a touch on the screen: the spot of the tapped object's collider goes to the front-most
+		/// (lowest z) active collider there; the tapped object keeps it when nothing stands in front.
+		/// </summary>
+		static GameObject TouchTarget(GameObject go) {
+			var own = go.GetComponent<BoxCollider>();
+			if (own == null || !own.enabled) return go;
+			Vector3 spot = own.worldBounds.center;
+			GameObject target = go;
+			float front = spot.z;
+			foreach (var c in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<BoxCollider>()).ToArray()) {
+				var b = c.worldBounds;
+				if (!c.enabled || b.center.z >= front - 1e-4f || Math.Abs(spot.x - b.center.x) > b.extents.x || Math.Abs(spot.y - b.center.y) > b.extents.y) continue;
+				target = c.gameObject;
+				front = b.center.z;
+			}
+			return target;
 		}
 
 		static void LoadPendingScene() {
