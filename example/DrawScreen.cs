@@ -13,21 +13,15 @@ public static class DrawScreen {
 		root.SetActive(false);
 		if (parent != null) root.transform.SetParent(parent, false);
 
-		// The letter under its camera, on the paper. Its painting is saved per language.
+		// The letter's place under its camera, on the paper. The round's letter (a contour prefab) is the
+		// drawable, with its tint; its painting is saved per language.
 		var letterCamera = Obj("LetterCamera", root.transform, typeof(Camera)).GetComponent<Camera>();
 		letterCamera.transform.localPosition = new Vector3(0, 0, -10);
 		letterCamera.orthographicSize = 4;
 		var paper = Board("paper", root.transform, new Vector3(0, 0, 5), new Vector3(10.7f, 8, 1));
 		paper.GetComponent<Renderer>().sharedMaterial = TexturedMaterial("Paper", "paper_white");
-		var letters = Obj("Letters", root.transform, typeof(SaveSubpathLangSwitcher));
+		var letters = Obj("Letters", root.transform);
 		var letter = Board("Letter", letters.transform, new Vector3(-1, 0.5f, 0), new Vector3(4, 6, 1));
-		letter.AddComponent<ContourDrawable>().deriv_info.SrcPath = "Paintings/Letter";
-		// A tinted copy over the letter that takes the colour the child paints it with.
-		var letterColor = Board("LetterColor", letter.transform, new Vector3(0, 0, -0.1f), Vector3.one);
-		letterColor.GetComponent<Renderer>().sharedMaterial = new Material(Shader.Find("Unlit/Transparent")) {
-			name = "LetterColor", color = new Color(1, 1, 1, 0.8f)
-		};
-		letterColor.AddComponent<CopyDrawColor>().baseObj = letter;
 
 		// The drawing hint: the hand shows the stroke a few times, then the blue trace takes over.
 		var hint = Obj("Hint", letter.transform).AddComponent<SwitchDrawableHintAnimator>();

@@ -28,8 +28,9 @@ public static class GameRound {
 	static string Voice(string prefix, int number) { return "voice " + prefix + "_" + number.ToString("00"); }
 
 	/// <summary>
-	/// One inactive character a value of AlphabetsData.Pers: its animations and camera clips, and its
-	/// DRAW (with the PAINT step), PLAY and PRELETTER scenarios.
+	/// One inactive character a value of AlphabetsData.Pers: the drawable the child paints (saved per
+	/// character and language), its animations and camera clips, and its DRAW (with the PAINT step),
+	/// PLAY and PRELETTER scenarios.
 	/// </summary>
 	public static Transform PersPool(Transform parent) {
 		var pool = Obj("PersPool", parent);
@@ -40,7 +41,8 @@ public static class GameRound {
 			// Turkey's voice files are numbered one later.
 			int shift = v == "Turkey" ? 1 : 0;
 			int intro = data.drawLetterPhraseIndex;
-			var pers = Obj(data.prefabName, pool.transform, typeof(Animation), typeof(PersCameraAnimClips));
+			var pers = Obj(data.prefabName, pool.transform, typeof(Animation), typeof(PersCameraAnimClips), typeof(ContourDrawable), typeof(SaveSubpathLangSwitcher));
+			pers.GetComponent<ContourDrawable>().deriv_info.SrcPath = "Paintings/" + data.prefabName;
 			pers.GetComponent<Animation>().AddClip(new AnimationClip { name = "Jump", length = 0.5f }, "Jump");
 			pers.GetComponent<Animation>().AddClip(new AnimationClip { name = "Dance", length = 2 }, "Dance");
 			pers.GetComponent<PersCameraAnimClips>().cameraAnimClips = new[] {

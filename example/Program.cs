@@ -24,6 +24,7 @@ public static class Program {
 				case "gui": Player.ClickGUI(arg); Player.Frame(); break;
 				case "slider": SetValue(arg, (go, v) => go.GetComponent<Slider>().value = float.Parse(v, CultureInfo.InvariantCulture)); break;
 				case "toggle": SetValue(arg, (go, v) => go.GetComponent<Toggle>().isOn = v == "1"); break;
+				case "paint": SetValue(arg, Paint); break;
 				case "pause": Player.Pause(true); Player.Frame(); break;
 				case "resume": Player.Pause(false); Player.Frame(); break;
 				case "list": foreach (var root in Roots()) List(root.transform, ""); break;
@@ -50,6 +51,14 @@ public static class Program {
 		WithObject(parts[0], go => { set(go, parts.Length > 1 ? parts[1] : ""); Player.Frame(); });
 	}
 
+	// What the child's strokes do: the drawable under the object is painted in one colour ("r,g,b").
+	static void Paint(GameObject go, string rgb) {
+		var drawable = go.GetComponentInChildren<ContourDrawable>(true);
+		var c = rgb.Split(',').Select(byte.Parse).ToArray();
+		if (drawable == null) Console.WriteLine("no drawable under " + go.name);
+		else drawable.Paint(new Color32(c[0], c[1], c[2], 255));
+	}
+
 	// The "screen": the active objects, with what their components show.
 	static void List(Transform t, string indent) {
 		if (!t.gameObject.activeInHierarchy) return;
@@ -68,6 +77,11 @@ public static class Program {
 		if (c is AudioSource) {
 			var audio = (AudioSource)c;
 			return "[audio volume " + audio.volume.ToString("0.00", CultureInfo.InvariantCulture) + (audio.isPlaying ? " playing " + audio.clip.name : "") + "]";
+		}
+		if (c is Renderer) {
+			var material = ((Renderer)c).sharedMaterial;
+			if (material == null) return "[" + c.GetType().Name + "]";
+			return "[" + c.GetType().Name + (material.mainTexture != null ? " texture " + material.mainTexture.name : "") + " color " + material.color + "]";
 		}
 		if (c is Transform) return null;
 		return "[" + c.GetType().Name + "]";

@@ -1,8 +1,10 @@
 // The scenes as a Unity project would hold them: objects, components and field wiring only.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Beldero.Moonga;
 using Beldero.Utils;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -131,12 +133,14 @@ public static class Scenes {
 		return view;
 	}
 
-	// A language's letter grid, inactive: a cell a letter of its alphabet (its length from the alphabet data).
+	// A language's letter grid, inactive: a cell a letter of its alphabet, as the alphabet data has it.
+	// A cell shows the paintings of its letter and of its character, saved where the round saves them.
 	static GameObject Grid(string name, MageAppUILang lang, Transform parent) {
 		var grid = Obj(name, parent, typeof(SaveSubpathLangSwitcher));
 		grid.SetActive(false);
-		int length = AlphabetsData.GetAlphabetLength(lang);
-		for (int i = 0; i < length; i++) {
+		var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "LangData", "AlphabetsData.asset")));
+		var letters = (JArray)data["_" + lang + "AlphabetContainer"]["letters"];
+		for (int i = 0; i < letters.Count; i++) {
 			var cell = Obj("Letter" + (i + 1), grid.transform, typeof(BoxCollider));
 			cell.transform.localPosition = RemoteData.GridPosition(i);
 			cell.AddComponent<TouchOnLetter>().letterIndex = i + 1;
@@ -145,6 +149,8 @@ public static class Scenes {
 			persInGrid.GetComponent<ScenarioPlayer>().source_code.lines = new[] { "wait 0.5" };
 			persInGrid.SetActive(false);
 			Obj("Contour", cell.transform, typeof(ContourDrawable)).GetComponent<ContourDrawable>().deriv_info.SrcPath = "Paintings/Letter" + (i + 1);
+			var pers = AlphabetsData.instance.Perses[(AlphabetsData.Pers)Enum.Parse(typeof(AlphabetsData.Pers), (string)letters[i]["pers"])];
+			Obj("PersContour", cell.transform, typeof(ContourDrawable)).GetComponent<ContourDrawable>().deriv_info.SrcPath = "Paintings/" + pers.prefabName;
 		}
 		return grid;
 	}

@@ -93,38 +93,26 @@ public class DrawingHelpersTests : GameTest {
 		Assert.DoesNotContain("Exception", Output);
 	}
 
-	[Fact]
-	public void TheHandGivesWayToTheBlueTraceAfterItsThirdShowing() {
-		Show();
-		GameObject hand = Part("Letters/Letter/Hint/HintHand"), blue = Part("Letters/Letter/Hint/HintBlue");
-		var handMesh = hand.GetComponent<MeshRenderer>();
-		Assert.False(blue.activeSelf);
-		// The hint animation shows the hand (counted on the first frame), hides it, shows it again...
-		foreach (bool shown in new[] { false, true, false, true }) {
-			handMesh.enabled = shown;
-			Player.Frame();
-			Assert.True(hand.activeSelf);
-		}
-		handMesh.enabled = false;
+	// The round's letter: its contour prefab placed on the draw screen, as the game places it.
+	ContourDrawable Contour(string path) {
+		var letter = Object.Instantiate(Resources.Load<GameObject>(path), Part("Letters").transform);
 		Player.Frame();
-		Assert.False(hand.activeSelf);
-		Assert.True(blue.activeSelf);
-		Assert.False(blue.GetComponent<MeshRenderer>().enabled);
+		return letter.GetComponent<ContourDrawable>();
 	}
 
 	[Fact]
-	public void TheTintFollowsThePaintedColourWhileAtRest() {
+	public void TheTintTakesThePaintedColourWhileAtRest() {
 		Show();
-		var letter = Part("Letters/Letter").GetComponent<ContourDrawable>();
-		var tint = Part("Letters/Letter/LetterColor");
-		letter.AverageColor = new Color32(255, 0, 0, 255);
+		var letter = Contour("Letters/Contours/uni/A");
+		var tint = letter.transform.Find("LetterColor");
+		letter.Paint(new Color32(255, 0, 0, 255));
 		Player.Frame();
 		Assert.Equal(new Color(1, 0, 0, 0.8f), tint.GetComponent<Renderer>().material.color);
-		tint.transform.localPosition = new Vector3(1, 0, 0);
-		letter.AverageColor = new Color32(0, 255, 0, 255);
+		tint.localPosition = new Vector3(1, 0, 0);
+		letter.Paint(new Color32(0, 255, 0, 255));
 		Player.Frame();
 		Assert.Equal(new Color(1, 0, 0, 0.8f), tint.GetComponent<Renderer>().material.color);
-		tint.transform.localPosition = Vector3.zero;
+		tint.localPosition = Vector3.zero;
 		Player.Frame();
 		Assert.Equal(new Color(0, 1, 0, 0.8f), tint.GetComponent<Renderer>().material.color);
 	}
@@ -149,21 +137,22 @@ public class DrawingHelpersTests : GameTest {
 	}
 
 	[Theory]
-	[InlineData(MageAppUILang.en, "Paintings/Letter_en")]
-	[InlineData(MageAppUILang.ru, "Paintings/Letter")]
-	public void PaintingsOutsideRussianAreSavedPerLanguage(MageAppUILang lang, string path) {
+	[InlineData(MageAppUILang.en, "Letters/Contours/uni/B", "Paintings/Letter2_en")]
+	[InlineData(MageAppUILang.ru, "Letters/Contours/ru/2", "Paintings/Letter2")]
+	public void PaintingsOutsideRussianAreSavedPerLanguage(MageAppUILang lang, string prefab, string path) {
 		AppState.instance.currentLang = lang;
 		Show();
-		Assert.Equal(path, Part("Letters/Letter").GetComponent<ContourDrawable>().deriv_info.SrcPath);
+		Assert.Equal(path, Contour(prefab).deriv_info.SrcPath);
 	}
 
 	[Fact]
 	public void APaintingCountsOnceLoadedAndNoObjectHasNone() {
 		Show();
 		var letters = Part("Letters");
+		Contour("Letters/Contours/uni/A");
 		Assert.False(ObjectDrawState.UserPaintingExists(letters, true));
 		Directory.CreateDirectory(Path.Combine(dataDir, "Paintings"));
-		File.WriteAllBytes(Path.Combine(dataDir, "Paintings", "Letter_en.png"), new byte[] { 0x89 });
+		File.WriteAllBytes(Path.Combine(dataDir, "Paintings", "Letter1_en.png"), new byte[] { 0x89 });
 		// Saved after the letter loaded: seen only when loading is forced.
 		Assert.False(ObjectDrawState.UserPaintingExists(letters));
 		Assert.True(ObjectDrawState.UserPaintingExists(letters, true));

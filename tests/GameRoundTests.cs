@@ -145,6 +145,31 @@ public class GameRoundTests : GameTest {
 	}
 
 	[Fact]
+	public void ALetterPaintedInARoundCountsForItsCellAfterARestart() {
+		StartGameAt(2, false);
+		Player.Run(1f);
+		Find("ContourPlace").GetComponentInChildren<ContourDrawable>(true).Paint(new Color32(200, 30, 30, 255));
+		Tap("HomeButton");
+		Player.Quit();
+
+		Restart();
+		Start(1);
+		Assert.True(GameProgress.GetLetterProgress(2));
+		Assert.False(GameProgress.GetLetterProgress(1));
+	}
+
+	[Fact]
+	public void TheHintHandShowsItsCyclesThenTheBlueTraceTakesOver() {
+		StartGameAt(1, false);
+		Player.Run(5f);
+		Assert.NotNull(Find("HintHand"));
+		Assert.Null(Find("HintBlue"));
+		Player.Run(1f);
+		Assert.Null(Find("HintHand"));
+		Assert.NotNull(Find("HintBlue"));
+	}
+
+	[Fact]
 	public void HomeAndEscapeOfferTheRatePromptOnlyAfterTheCharacterIsDrawn() {
 		RateUIViewDLCControl.ReadLocalData();
 		RateUIViewDLCControl.ParseServerData(new JSONObject("{\"version\":1,\"startFreq\":1}"));
