@@ -8,14 +8,23 @@ public static class RemoteData {
 	const int GridPositions = 40;
 
 	/// <summary>
-	/// The app data loader, the sister-app links, the cross-promo state and manager, and the start
-	/// screen's promo slots: one per grid position, over the grid's cells.
+	/// The services that follow the remote settings: the sister-app links, the cross-promo state and
+	/// manager. Each scene holds them, so that they listen from the first scene on; they are kept
+	/// across loads, and a later scene's copies give way to them.
 	/// </summary>
-	public static void Build(StartScreenController startScreen, Transform parent) {
-		new GameObject("AppDataLoader", typeof(RunAppDataLoader));
+	public static void Services() {
 		new GameObject("AppLinks", typeof(AppsIdentifiersContoller));
 		new GameObject("CrossPromoState", typeof(CrossPromoStateController));
 		new GameObject("CrossPromo", typeof(CrossManager));
+	}
+
+	/// <summary>
+	/// The app data loader, the services, and the start screen's promo slots: one per grid position,
+	/// over the grid's cells.
+	/// </summary>
+	public static void Build(StartScreenController startScreen, Transform parent) {
+		new GameObject("AppDataLoader", typeof(RunAppDataLoader));
+		Services();
 
 		var slots = new GameObject("PromoSlots").transform;
 		slots.SetParent(parent, false);

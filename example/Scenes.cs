@@ -37,6 +37,7 @@ public static class Scenes {
 			"anim Logo LogoIntro",
 			"wait 0.5",
 		};
+		RemoteData.Services();
 	}
 
 	static void Game() {

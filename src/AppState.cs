@@ -97,4 +97,17 @@ public class AppState : GlobalSingletonBehaviour<AppState> {
 		}
 		return ui.isMultiLang ? ui.supportedLang.SafeGet(lang, false) : lang == ui.defaultLang;
 	}
+
+	/// <summary>
+	/// Local prefs that changed are written when the app goes to the background and when it quits.
+	/// </summary>
+	void OnApplicationPause(bool paused) {
+		if (paused) {
+			MgLocalPrefs.instance.Save(false);
+		}
+	}
+
+	void OnApplicationQuit() {
+		MgLocalPrefs.instance.Save(false);
+	}
 }

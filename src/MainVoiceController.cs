@@ -196,7 +196,6 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
 
 	void Awake()
 	{
-		_audioSource = GetComponent<AudioSource>();
 		GameplayDLCControl.UpdateDataFromServerEvent += ControlInTimeAudioFromServer;
 		Messenger.AddListener<string, GameObject>("mg_iapCreateUIView", OnCreateUIView);
 		Messenger.AddListener<bool>("mg_iapCloseUIView", OnCloseUIView);
@@ -204,6 +203,7 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
 
 	void Start()
 	{
+		_audioSource = GetComponent<AudioSource>();
 		_audioSource.enabled = PersVoiceoverState.IsEnabled;
 		
 		// Timed prompts are held back until language progress has been loaded.

@@ -104,6 +104,13 @@ public class StartScreenController : MonoBehaviour {
 	}
 
 	void Update() {
+		// the offer opens once the scene's objects have started (its prompt needs MainVoice's audio)
+		if (showGetFullVersionView) {
+			showGetFullVersionView = false;
+			if (getFullVersionButton != null) {
+				getFullVersionButton.Touch();
+			}
+		}
 		PlacePromoIcons();
 	}
 
@@ -114,12 +121,6 @@ public class StartScreenController : MonoBehaviour {
 			showGameFinalEffect = false;
 			if (finalEffectObj != null) {
 				finalEffectObj.SetActive(true);
-			}
-		}
-		if (showGetFullVersionView) {
-			showGetFullVersionView = false;
-			if (getFullVersionButton != null) {
-				getFullVersionButton.Touch();
 			}
 		}
 

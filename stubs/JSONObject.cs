@@ -40,8 +40,8 @@ public class JSONObject {
     public JSONObject(string json) {
         JToken token;
         try {
-            token = JsonConvert.DeserializeObject<JToken>(json ?? string.Empty, new JsonSerializerSettings {
-                // Strings that look like dates stay strings.
+            // Strings that look like dates stay strings; text that ends before its value does throws.
+            token = JToken.ReadFrom(new JsonTextReader(new System.IO.StringReader(json ?? string.Empty)) {
                 DateParseHandling = DateParseHandling.None
             });
         } catch (JsonException) {

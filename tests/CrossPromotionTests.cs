@@ -34,6 +34,19 @@ public class CrossPromotionTests : RemoteTest {
 	}
 
 	[Fact]
+	public void AStartFromTheLogoFetchesTheStateAndShowsItsIcons() {
+		ServeIcon("shapes", "en");
+		Remote("{'android_CrossPromoState_codeVersion':2,'android_cp_placement':'en_3_9'}");
+		Serve(StatePath, TwoApps);
+		Start(0);
+		Player.Run(1.2f);
+		Tap("Logo");
+		Player.Run(2f);
+		Assert.Equal(1, Asked(StatePath));
+		Assert.NotNull(Find("PromoSlot3/shapes-ico-en"));
+	}
+
+	[Fact]
 	public void NewStateBringsIconsToTheirSlotsInOrderAndABannerOpensTheAppThroughTheGate() {
 		Installed("com.example.numbers.paid");
 		ServeIcon("shapes", "en");

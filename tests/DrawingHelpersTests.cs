@@ -84,7 +84,8 @@ public class DrawingHelpersTests : GameTest {
 	[Fact]
 	public void WithoutPaperTheButtonsDoNothing() {
 		screen = DrawScreen.Build(null);
-		Object.DestroyImmediate(Part("paper"));
+		Object.Destroy(Part("paper"));
+		Player.Frame();
 		screen.SetActive(true);
 		Player.Frame();
 		Player.Tap(Part("GUICamera/BckgMenu/BckgButton2"));

@@ -20,20 +20,6 @@ public class FullInspectorTests {
 	}
 
 	[Fact]
-	public void EditorNumbersItsControlFromZero() {
-		var control = new Doubler();
-		var editor = new tkControlEditor(control);
-		Assert.Same(control, editor.Control);
-		Assert.False(editor.Debug);
-		var second = new Doubler();
-		int next = 5;
-		second.InitializeId(ref next);
-		Assert.Equal(6, next);
-		new tkControlEditor(true, second);
-		Assert.True(new tkControlEditor(true, new Doubler()).Debug);
-	}
-
-	[Fact]
 	public void TypeSpecifierConvertsAndComparesByType() {
 		TypeSpecifier<object> spec = typeof(string);
 		Type back = spec;

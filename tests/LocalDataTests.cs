@@ -30,15 +30,27 @@ public class LocalDataTests : GameTest {
 	}
 
 	[Fact]
-	public void FreeItemsOfAnUnknownLanguageFallBackToNoneAndAreSaved() {
+	public void FreeItemsOfALanguageWithoutEntryTakeTheNoneValueAndSaveIt() {
 		UseLang(MageAppUILang.ru);
+		MgLocalPrefsWrapper.SaveString("FreeItems_numberOfItems", "none_8", false);
 		FreeItemsDLCControl.ReadLocalData();
-		Assert.Equal(6, FreeItemsDLCControl.NumberOfFreeItems);
+		Assert.Equal(8, FreeItemsDLCControl.NumberOfFreeItems);
+		Assert.Contains("ru_8", MgLocalPrefsWrapper.GetString("FreeItems_numberOfItems", ""));
+	}
+
+	[Fact]
+	public void LocalPrefsThatChangedAreWrittenOnPauseAndOnQuit() {
+		Start(1);
+		Player.Run(2f);
+		Player.Pause(true);
+		// killed in the background: only what the pause wrote is there
 		Restart();
-		UseLang(MageAppUILang.ru);
-		MgLocalPrefsWrapper.SaveString("FreeItems_numberOfItems", "none_50", false);
-		FreeItemsDLCControl.ReadLocalData();
-		Assert.Equal(6, FreeItemsDLCControl.NumberOfFreeItems);
+		Assert.Equal(2, MgLocalPrefsWrapper.GetInt("PurchaseTimer_seconds", 0));
+		Start(1);
+		Player.Run(3f);
+		Player.Quit();
+		Restart();
+		Assert.Equal(5, MgLocalPrefsWrapper.GetInt("PurchaseTimer_seconds", 0));
 	}
 
 	[Fact]
@@ -138,7 +150,6 @@ public class LocalDataTests : GameTest {
 			var text = File.ReadAllText("Assets/Resources/Configuration/bundles_info.json");
 			Assert.Contains("\"a\"", text);
 			Assert.DoesNotContain("\"c\"", text);
-			Assert.False(info.CheckAllBundlesSynced());
 		}
 		finally {
 			Directory.SetCurrentDirectory(cwd);

@@ -27,6 +27,16 @@ public class RemoteDataTests : RemoteTest {
 	}
 
 	[Fact]
+	public void TruncatedAppDataIsRefusedAndTheOldDataKept() {
+		Remote("{'android_dlc_AppDataLoader_codeVersion':'3'}");
+		Serve(DataPath, "{'FreeItems':{'version':3,'numberOfItems':'en_12'");
+		Start(1);
+		Player.Run(0.5f);
+		Assert.Contains("Can not read json!", Output);
+		Assert.Equal(6, FreeItemsDLCControl.NumberOfFreeItems);
+	}
+
+	[Fact]
 	public void FailedDownloadIsTriedFivePassesFiveSecondsApartThenTheLoaderGoes() {
 		Remote("{'android_dlc_AppDataLoader_codeVersion':'3'}");
 		Start(1);

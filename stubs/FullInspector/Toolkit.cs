@@ -31,15 +31,9 @@ namespace FullInspector {
     /// </summary>
     public abstract class tkControl<T, TContext> : tkIControl {
         /// <summary>
-        /// The id InitializeId gave this control; -1 until then.
-        /// </summary>
-        public int Id { get; private set; } = -1;
-
-        /// <summary>
         /// Takes the next id from the counter and advances it.
         /// </summary>
         public void InitializeId(ref int nextId) {
-            Id = nextId;
             nextId++;
         }
 

@@ -8,9 +8,8 @@ namespace Unity3dAzure.StorageServices {
 	public enum Method { GET }
 
 	public class StorageServiceClient {
-		public StorageServiceClient(string account, string key) { this.account = account; this.key = key; }
+		public StorageServiceClient(string account, string key) { this.account = account; }
 		public string account { get; }
-		public string key { get; }
 		/// <summary>The account's blob endpoint: https://&lt;account&gt;.blob.core.windows.net/.</summary>
 		public string PrimaryEndpoint() { return "https://" + account + ".blob.core.windows.net/"; }
 		public BlobService GetBlobService() { return new BlobService(); }

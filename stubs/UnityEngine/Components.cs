@@ -18,7 +18,6 @@ namespace UnityEngine {
 	/// <summary>Orthographic; the view box is orthographicSize high each way and aspect times that wide.</summary>
 	public class Camera : Behaviour {
 		public float orthographicSize = 5;
-		public bool orthographic = true;
 		public float nearClipPlane = 0.3f;
 		public float aspect { get { return Screen.width / (float)Screen.height; } }
 		public static Camera main {
@@ -104,24 +103,19 @@ namespace UnityEngine {
 		public string text = "";
 		public Color color = Color.white;
 		public int fontSize;
-		public TextAnchor anchor;
 	}
 	public class GUITexture : Behaviour {
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Rect pixelInset;
 	}
 
 	public class ParticleSystem : Component {
 		public bool isPlaying { get; private set; }
-		public bool isPaused { get; private set; }
-		public void Play() { isPlaying = true; isPaused = false; }
+		public void Play() { isPlaying = true; }
 		public void Play(bool withChildren) {
 			foreach (var p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }) p.Play();
 		}
-		public void Stop() { isPlaying = false; isPaused = false; }
-		public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
-		public void Clear() { }
+		public void Stop() { isPlaying = false; }
 	}
 
 	public class AnimationClip : Object {
@@ -196,15 +190,12 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1;
-		public bool loop;
 		public bool playOnAwake = true;
 		public float time;
 		public bool isPlaying { get; private set; }
 		void Awake() { if (playOnAwake && clip != null) Play(); }
 		public void Play() { if (clip != null) { time = 0; isPlaying = true; } }
 		public void Stop() { isPlaying = false; time = 0; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { AudioSource.PlayClipAtPoint(clip, transform.position, volume); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) {
 			if (clip == null) return;
@@ -219,9 +210,7 @@ namespace UnityEngine {
 		internal void Advance(float dt) {
 			if (!isPlaying || clip == null) return;
 			time += dt;
-			if (time >= clip.length) {
-				if (loop && clip.length > 0) time %= clip.length; else Stop();
-			}
+			if (time >= clip.length) Stop();
 		}
 	}
 }

@@ -11,17 +11,14 @@ namespace UnityEngine {
 		public static float timeScale { get; set; } = 1;
 		public static float time { get { return (float)Player.time; } }
 		public static float deltaTime { get { return Player.FrameTime * timeScale; } }
-		public static float unscaledDeltaTime { get { return Player.FrameTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup { get { return (float)Player.time; } }
-		public static float timeSinceLevelLoad { get { return (float)(Player.time - Player.sceneStartTime); } }
 		public static int frameCount { get { return Player.frameCount; } }
 	}
 
 	public static class Debug {
 		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
@@ -47,7 +44,6 @@ namespace UnityEngine {
 		}
 		public static SystemLanguage systemLanguage { get { return Player.SystemLanguage; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL " + url); }
 	}
 
@@ -72,8 +68,6 @@ namespace UnityEngine {
 
 	public class GUIContent {
 		public string text;
-		public Texture image;
-		public string tooltip;
 		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
 	}
@@ -155,7 +149,6 @@ namespace UnityEngine.Events {
 		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
 	}
 }

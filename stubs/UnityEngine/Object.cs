@@ -16,7 +16,6 @@ namespace UnityEngine {
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return id; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -33,7 +32,6 @@ namespace UnityEngine {
 
 		public static void Destroy(Object obj) { Player.Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { Player.Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Player.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj) {
 			var go = obj as GameObject ?? (obj as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
@@ -215,12 +213,9 @@ namespace UnityEngine {
 		public void StopCoroutine(string methodName) { Player.StopCoroutines(this, c => c.methodName == methodName); }
 		public void StopAllCoroutines() { Player.StopCoroutines(this, c => true); }
 
-		public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Player.AddInvoke(this, methodName, time, repeatRate); }
+		public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time); }
 		public void CancelInvoke() { Player.invokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { Player.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return Player.invokes.Any(i => i.owner == this && i.method == methodName); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object {
@@ -247,14 +242,6 @@ namespace UnityEngine {
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-		public int GetSiblingIndex() { return parent_ == null ? 0 : parent_.children.IndexOf(this); }
-		public void SetSiblingIndex(int index) {
-			if (parent_ == null) return;
-			parent_.children.Remove(this);
-			parent_.children.Insert(Math.Min(Math.Max(index, 0), parent_.children.Count), this);
-		}
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		public Transform Find(string path) {
 			var t = this;
@@ -263,10 +250,6 @@ namespace UnityEngine {
 				if (t == null) return null;
 			}
 			return t;
-		}
-		public bool IsChildOf(Transform p) {
-			for (var t = this; t != null; t = t.parent_) if (t == p) return true;
-			return false;
 		}
 
 		public void SetParent(Transform p) { SetParent(p, true); }

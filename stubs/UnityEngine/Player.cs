@@ -23,7 +23,6 @@ namespace UnityEngine {
 	public class AsyncOperation : YieldInstruction {
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1 : 0; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
@@ -38,7 +37,7 @@ namespace UnityEngine {
 
 	/// <summary>The host's side of the engine: what Unity's player does around the scripts.</summary>
 	public static class Player {
-		internal class Invocation { public MonoBehaviour owner; public string method; public double due; public float repeat; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public double due; }
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -54,7 +53,7 @@ namespace UnityEngine {
 		static int? pendingScene;
 		static bool loading;
 
-		internal static double time, sceneStartTime;
+		internal static double time;
 		internal static int frameCount;
 		internal static Scene activeScene;
 		public const float FrameTime = 1f / 30f;
@@ -66,7 +65,6 @@ namespace UnityEngine {
 		public static bool InternetReachable { get; set; }
 		public static string RemoteSettingsFile { get; set; }
 		public static Dictionary<string, string> WebHosts { get; set; }
-		public static string[] InstalledApps { get; set; }
 
 		static Player() { Reset(); }
 
@@ -76,7 +74,7 @@ namespace UnityEngine {
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); scenes.Clear();
 			pendingTaps.Clear(); pendingKeys.Clear(); keysUp.Clear(); guiClicks.Clear(); pendingGuiClicks.Clear();
 			pendingScene = null; loading = false;
-			time = sceneStartTime = 0; frameCount = 0; Time.timeScale = 1;
+			time = 0; frameCount = 0; Time.timeScale = 1;
 			activeScene = new Scene(-1, "");
 			Random.rng = new System.Random(0);
 			string Env(string k) { return Environment.GetEnvironmentVariable(k); }
@@ -89,7 +87,6 @@ namespace UnityEngine {
 			RemoteSettingsFile = Env("UNITY_REMOTE_SETTINGS");
 			WebHosts = (Env("UNITY_WEB_HOSTS") ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries)
 				.Select(p => p.Split('=', 2)).Where(p => p.Length == 2).ToDictionary(p => p[0].Trim(), p => p[1].Trim());
-			InstalledApps = (Env("UNITY_INSTALLED_APPS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToArray();
 			PlayerPrefs.Unload();
 			Resources.cache.Clear();
 			RemoteSettings.Reset();
@@ -131,7 +128,7 @@ namespace UnityEngine {
 			StepCoroutines(false);
 			foreach (var inv in invokes.ToArray()) {
 				if (inv.due > time + 1e-6 || !invokes.Contains(inv) || !inv.owner.gameObject.activeInHierarchy) continue;
-				if (inv.repeat >= 0) inv.due += Math.Max(inv.repeat, FrameTime); else invokes.Remove(inv);
+				invokes.Remove(inv);
 				Call(inv.owner, inv.method, null);
 			}
 			foreach (var b in Behaviours()) {
@@ -179,7 +176,6 @@ namespace UnityEngine {
 				return;
 			}
 			activeScene = new Scene(index, scene.Key);
-			sceneStartTime = time;
 			var before = new HashSet<GameObject>(objects);
 			loading = true;
 			try { scene.Value(); }
@@ -357,8 +353,8 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float t, float repeat) {
-			invokes.Add(new Invocation { owner = owner, method = method, due = time + t, repeat = repeat });
+		internal static void AddInvoke(MonoBehaviour owner, string method, float t) {
+			invokes.Add(new Invocation { owner = owner, method = method, due = time + t });
 		}
 	}
 }

@@ -94,7 +94,6 @@ namespace UnityEngine {
 		public static string ToJson(object obj, bool prettyPrint) { return Serializer.Write(obj, prettyPrint); }
 		public static T FromJson<T>(string json) { return (T)Serializer.Read(json, typeof(T)); }
 		public static object FromJson(string json, Type type) { return Serializer.Read(json, type); }
-		public static void FromJsonOverwrite(string json, object objectToOverwrite) { Serializer.Populate(objectToOverwrite, JToken.Parse(json), null); }
 	}
 
 	/// <summary>Kept in PlayerPrefs.json under persistentDataPath; written by Save() and on quit.</summary>
