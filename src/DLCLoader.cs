@@ -98,6 +98,7 @@ public abstract class DLCLoader : MonoBehaviour
                 yield return new WaitForSeconds(_waitBetweenRequest);
         }
 
+        www.Dispose();
         yield break;
     }
 

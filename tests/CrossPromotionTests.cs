@@ -97,6 +97,43 @@ public class CrossPromotionTests : RemoteTest {
 	}
 
 	[Fact]
+	public void AnIconWithoutItsClipsIsStillReadyAndTakesItsSlot() {
+		Serve(BundlePath("shapes", "ico", "en"), "{'name':'shapes-ico-en','components':[{'type':'PromoIconBehaviour'}],'children':[{'name':'Button','components':[{'type':'MeshRenderer'}]}]}");
+		StartWithTwoApps("en_3_9");
+		Assert.NotNull(Find("PromoSlot3/shapes-ico-en"));
+		Assert.DoesNotContain("Exception", Output);
+	}
+
+	[Fact]
+	public void EveryCallbackWaitingForABundleIsServedWhenItFailsAndWhenItArrives() {
+		Start(1);
+		var answers = new System.Collections.Generic.List<string>();
+		RemoteAssets.BundleDownloadEventHandler Answer(string who) { return args => answers.Add(who + (args.Bundle != null ? " got " + args.Bundle.name : " failed")); }
+		RuntimeBundleManager.GetInstance().GetAssetBundleWithCallback("prefab-dots-ico-en", Answer("first"));
+		Assert.Equal(new[] { "first failed" }, answers);
+
+		Serve(BundlePath("dots", "ico", "en"), "{'name':'dots-ico-en'}");
+		RuntimeBundleManager.GetInstance().GetAssetBundleWithCallback("prefab-dots-ico-en", Answer("second"));
+		RuntimeBundleManager.GetInstance().GetAssetBundleWithCallback("prefab-dots-ico-en", Answer("third"));
+		Player.Run(601f);
+		Assert.Equal(new[] { "first failed", "second got prefab-dots-ico-en.unity3d", "third got prefab-dots-ico-en.unity3d" }, answers);
+	}
+
+	[Fact]
+	public void SavingTheBundlesInfoBeforeAnyUpdateKeepsItsRecords() {
+		string folder = Directory.GetCurrentDirectory();
+		Directory.CreateDirectory(Path.Combine(dataDir, "Assets/Resources/Configuration"));
+		string file = Path.Combine(dataDir, "Assets/Resources/Configuration/bundles_info.json");
+		File.WriteAllText(file, "{\"Records\":[{\"BundleName\":\"prefab-dots-ico-en\"}]}");
+		try {
+			Directory.SetCurrentDirectory(dataDir);
+			new RemoteAssets.BundleSyncInfo().Save();
+		}
+		finally { Directory.SetCurrentDirectory(folder); }
+		Assert.Contains("prefab-dots-ico-en", File.ReadAllText(file));
+	}
+
+	[Fact]
 	public void IconsOfALeftLanguageGoBackAndAreUnloadedAfterTheDelay() {
 		ServeIcon("shapes", "en");
 		ServeIcon("shapes", "ru");

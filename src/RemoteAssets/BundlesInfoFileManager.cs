@@ -82,8 +82,15 @@ namespace RemoteAssets
             _cachedData.Records = records;
         }
 
+        /// <summary>
+        /// Before SerialiseRecords there is nothing new to write, and the file keeps its records.
+        /// </summary>
         public void FlushDataToDisk()
         {
+            if (_cachedData == null)
+            {
+                return;
+            }
             CreateFileWithData(JsonUtility.ToJson(_cachedData));
         }
 

@@ -72,7 +72,8 @@ namespace RENNOVIA.Services.CrossPromotion
         private IEnumerator LoadAssetBundleURL()
         {
             // Init azure handlers            
-            StorageServiceClient client = new StorageServiceClient("YOUR_AZURE_ACCOUNT_NAME", "YOUR_AZURE_ACCOUNT_KEY");
+            // The access key comes with the remote settings, so no build holds it.
+            StorageServiceClient client = new StorageServiceClient("YOUR_AZURE_ACCOUNT_NAME", RemoteSettings.GetString(RemoteSettingsWrapper.GetPlatformDependantKey("cp_storageKey"), string.Empty));
             BlobService blobService = client.GetBlobService();
 
             // Prepare request
@@ -101,8 +102,9 @@ namespace RENNOVIA.Services.CrossPromotion
             {
                 if (!string.IsNullOrEmpty(request.request.error))
                 {
-                    OnBundleDownloadFailed(new RemoteAssets.BundleDownloadEventArgs(_fullBundleName, request.request.error, 0.0f, 
-                        request.request.downloadedBytes, null));
+                    OnBundleDownloadFailed(new RemoteAssets.BundleDownloadEventArgs(_fullBundleName, request.request.error, 
+                        request.request.downloadedBytes, 0.0f, null));
+                    request.request.Dispose();
                     yield break;
                 }                
 
@@ -110,13 +112,14 @@ namespace RENNOVIA.Services.CrossPromotion
                 {
                     // Notify that some bytes are downloaded
                     Dictionary<string, string> dict = request.request.GetResponseHeaders();
+                    string contentLength;
 
-                    if (dict != null)
+                    if (dict != null && dict.TryGetValue("Content-Length", out contentLength))
                     {
                         // Progress is the ratio of bytes downloaded so far to the Content-Length
-                        // header. For example, 512000 of 1024000 bytes gives 0.5. If the header is
-                        // not there, the dictionary lookup throws.
-                        float progress = ((float)request.request.downloadedBytes / (float)System.Convert.ToDouble(dict["Content-Length"]));
+                        // header. For example, 512000 of 1024000 bytes gives 0.5. Without the header
+                        // (a chunked answer) no progress is reported.
+                        float progress = ((float)request.request.downloadedBytes / (float)System.Convert.ToDouble(contentLength));
                         ProgressOccured(new RemoteAssets.BundleDownloadEventArgs(
                             _fullBundleName, request.request.error, request.request.downloadedBytes, progress, null));
                     }
@@ -136,8 +139,9 @@ namespace RENNOVIA.Services.CrossPromotion
                 if (bundle == null)
                 {
                     // Try to redownload bundle
-                    OnBundleDownloadFailed(new RemoteAssets.BundleDownloadEventArgs(_fullBundleName, request.request.error, 0.0f, 
-                        request.request.downloadedBytes, null));
+                    OnBundleDownloadFailed(new RemoteAssets.BundleDownloadEventArgs(_fullBundleName, request.request.error, 
+                        request.request.downloadedBytes, 0.0f, null));
+                    request.request.Dispose();
                     yield break;
                 }
                 else
@@ -147,6 +151,7 @@ namespace RENNOVIA.Services.CrossPromotion
                 }
             }
 
+            request.request.Dispose();
             _isDownloading = false;
             Destroy(gameObject);
         }

@@ -182,7 +182,7 @@ namespace RENNOVIA.Services.CrossPromotion
         {
             // Skips a language already present, so a language is downloaded only once until
             // CheckIconsList drops it.
-            if ( _crossLoader == null || _loadedIcons == null || _loadedIcons.ContainsKey( lang ) )
+            if ( _crossLoader == null || _loadedIcons == null || _numberOfPromosForLang == null || _loadedIcons.ContainsKey( lang ) )
             {
                 return;
             }

@@ -129,7 +129,8 @@ namespace RENNOVIA.Services.CrossPromotion
         {
             var fileName = CrossPromoState.assetNameWithExtension;
             var configResource = CrossPromoState.BuildRemoteUri( AppSettings.instance.appInfo.appTag );
-            var client = new StorageServiceClient( "promostore0", "<storage-account-key>" );
+            // The access key comes with the remote settings that announce the update, so no build holds it.
+            var client = new StorageServiceClient( "promostore0", RemoteSettings.GetString( RemoteSettingsWrapper.GetPlatformDependantKey( _playerPrefPrefix + "_storageKey" ), string.Empty ) );
             var url = UrlHelper.BuildQuery( "https://promostore0.example/", string.Empty, configResource );
             var contentLength = 0;
             var headers = new Dictionary<string, string>
@@ -141,7 +142,9 @@ namespace RENNOVIA.Services.CrossPromotion
             // Request and wait for the desired page.
             yield return request.request.SendWebRequest();
 
-            if ( ProcessRequestResponce( request.request, newCodeVersion) )
+            bool updated = ProcessRequestResponce( request.request, newCodeVersion);
+            request.request.Dispose();
+            if ( updated )
             {
                 _waitingForUpdate = false;
                 yield break;
@@ -153,6 +156,7 @@ namespace RENNOVIA.Services.CrossPromotion
             yield return request.request.SendWebRequest();
 
             ProcessRequestResponce( request.request, newCodeVersion);
+            request.request.Dispose();
             _waitingForUpdate = false;
         }
         

@@ -153,6 +153,7 @@ namespace RENNOVIA.Services.CrossPromotion {
 					// configuration can continue.
 					callback(new Bounds());
 				}
+				_resetting = false;
 				yield break;
 			}
 
@@ -190,6 +191,7 @@ namespace RENNOVIA.Services.CrossPromotion {
 		// utility; for putting the animation back in place and waiting for next frame so the banner doesn't show up in the middle of the screen while it's moving
 		private IEnumerator ResetAnim(System.Action callback) {
 			if(mainAnimation == null) {
+				_resetting = false;
 				yield break;
 
 			}
@@ -220,14 +222,14 @@ namespace RENNOVIA.Services.CrossPromotion {
 		private IEnumerator PlayIntroAnimAndWait() {
 			if(_autoPlayAtStart) {
 				PlayIntroAnimation();
-			} else {
+			} else if(mainAnimation != null) {
 				// Without auto intro it jumps straight to the final intro pose and waits one
 				// frame.
 				SampleAnimation(mainAnimation, introClipName, mainAnimation[introClipName].length);
 				yield return new WaitForEndOfFrame();
 			}
 			// Polls each frame until the intro clip ends before looping the background.
-			while(mainAnimation.isPlaying) {
+			while(mainAnimation != null && mainAnimation.isPlaying) {
 				yield return new WaitForEndOfFrame();
 			}
 
@@ -244,7 +246,7 @@ namespace RENNOVIA.Services.CrossPromotion {
 
 		// plays background animation after resetting
 		private IEnumerator PlayBackgroundClipContinuously() {
-			if(_playingIntro) {
+			if(_playingIntro || mainAnimation == null) {
 				yield break;
 			}
 

@@ -72,8 +72,8 @@ namespace RENNOVIA.Services.CrossPromotion
         }
 
         /// <summary>
-        /// Only one callback per bundle name is served for each completion. Any further callbacks
-        /// registered for the same name stay in the list until a later completion.
+        /// Every callback registered for the bundle name is served, once, when its download
+        /// completes or fails (a failure passes no bundle).
         /// </summary>
         public void GetAssetBundleWithCallback(string bundleName, DownloadEventHandler completion)
         {
@@ -134,7 +134,7 @@ namespace RENNOVIA.Services.CrossPromotion
             // Check bundle loader
             string loaderName = StringUtility.GetBundleLoaderName(bundleName);
             // The loader object's name works as a lock. A second request for a bundle that is
-            // still downloading starts no new loader and gets no callback of its own.
+            // still downloading starts no new loader; its callback is served with the first one.
             if (GameObject.Find(loaderName) != null)
             {
                 return;
@@ -159,15 +159,14 @@ namespace RENNOVIA.Services.CrossPromotion
         {
             if (_callbacks.Any(call => { return call.bundleName == bundleName; }))
             {
-                // Find returns the first job whose name matches, so callbacks are run in the order
-                // they were registered.
-                CompletionJobInfo existingJob = _callbacks.Find(call => { return call.bundleName == bundleName; });
-
-                // Notify subscriber
-                existingJob.completion(args);
+                // FindAll keeps the order, so callbacks are run in the order they were registered.
+                List<CompletionJobInfo> existingJobs = _callbacks.FindAll(call => { return call.bundleName == bundleName; });
 
                 // Remove handled info
-                _callbacks.Remove(existingJob);
+                _callbacks.RemoveAll(call => { return call.bundleName == bundleName; });
+
+                // Notify subscribers
+                existingJobs.ForEach(job => job.completion(args));
 
                 // In this case return true & do nothing
                 return true;
@@ -190,10 +189,14 @@ namespace RENNOVIA.Services.CrossPromotion
             // Stop any downloads
             _state = ERuntimeBundleManagerState.Idle;   // Really not needed because runtime manager allow any crossthread downloads
 
-            // Notify subscribers
-            if (DownloadFailed != null)
+            // Sync with callbacks, which wait under the requested name, without the loader's ".unity3d"
+            if (!HasCallback(System.IO.Path.GetFileNameWithoutExtension(args.BundleName), args))
             {
-                DownloadFailed(args);
+                // Notify subscribers
+                if (DownloadFailed != null)
+                {
+                    DownloadFailed(args);
+                }
             }
         }
 
@@ -204,8 +207,8 @@ namespace RENNOVIA.Services.CrossPromotion
             // Cache fresh bundle
             _cachedBundles.Add(args.BundleName, args.Bundle);
 
-            // Sync with callbacks
-            if (!HasCallback(args.BundleName, args))
+            // Sync with callbacks, which wait under the requested name, without the ".unity3d" of the file
+            if (!HasCallback(System.IO.Path.GetFileNameWithoutExtension(args.BundleName), args))
             {
                 // Notify subscribers
                 if (DownloadCompleted != null)

@@ -170,7 +170,7 @@ namespace RENNOVIA.Services.DynamicLinks
 		{
 			if (_appLinksInDevice == null)
 				return;
-			foreach (string key in _appLinksInDevice.Keys)
+			foreach (string key in new List<string>(_appLinksInDevice.Keys))
 			{
 				_appLinksInDevice[key] = CheckAppLinkInDevice(key);
 			}				
@@ -188,7 +188,7 @@ namespace RENNOVIA.Services.DynamicLinks
 			}
 			if (codeVersion > 0)
 			{
-                if (_state.isEqualVersion(codeVersion))
+                if (_state != null && _state.isEqualVersion(codeVersion))
                     return;			
 				StartCoroutine(AsyncRemoteUpdateAppLinks(codeVersion));				
 			}
@@ -198,9 +198,10 @@ namespace RENNOVIA.Services.DynamicLinks
 		{
 			string fileName = AppsIdentifiersState.assetName + ".json";
 			string configResource = AppsIdentifiersState.remoteResource;
+			// The access key comes with the remote settings that announce the update, so no build holds it.
 			StorageServiceClient client = new StorageServiceClient(
 				"promostorage",
-				"YOUR_STORAGE_ACCESS_KEY");
+				RemoteSettings.GetString(_playerPrefPrefix + "_storageKey", string.Empty));
 			string url = UrlHelper.BuildQuery("https://promostorage.example/", string.Empty, configResource);
 			int contentLength = 0;
 			Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -222,6 +223,7 @@ namespace RENNOVIA.Services.DynamicLinks
 				}
 					
 			}
+			request.request.Dispose();
 			yield break;
 		}
 
