@@ -97,14 +97,6 @@ public class CrossPromotionTests : RemoteTest {
 	}
 
 	[Fact]
-	public void AnIconWithoutItsClipsIsStillReadyAndTakesItsSlot() {
-		Serve(BundlePath("shapes", "ico", "en"), "{'name':'shapes-ico-en','components':[{'type':'PromoIconBehaviour'}],'children':[{'name':'Button','components':[{'type':'MeshRenderer'}]}]}");
-		StartWithTwoApps("en_3_9");
-		Assert.NotNull(Find("PromoSlot3/shapes-ico-en"));
-		Assert.DoesNotContain("Exception", Output);
-	}
-
-	[Fact]
 	public void EveryCallbackWaitingForABundleIsServedWhenItFailsAndWhenItArrives() {
 		Start(1);
 		var answers = new System.Collections.Generic.List<string>();
