@@ -199,7 +199,10 @@ public static class Alphabets {
 			}
 		}
 
-		// If no letter has a hint phrase the list stays empty and indexing at 0 throws.
+		// No letter has a hint phrase: there is no name to give.
+		if (_hintVoiceovers [curLang].Count == 0) {
+			return string.Empty;
+		}
 		int numIndex = Random.Range(0, _hintVoiceovers [curLang].Count);
 		string result = _hintVoiceovers[ curLang ][numIndex];
 		_hintVoiceovers[curLang].RemoveAt( numIndex );
@@ -242,8 +245,8 @@ public static class Alphabets {
                     perses.Add(prefix + "_" + id);
                 }
             }
-            // Throws when no letter in the current alphabet has a next-letter phrase.
-            return perses[Random.Range(0, perses.Count)];
+            // Empty when no letter in the current alphabet has a next-letter phrase.
+            return perses.Count > 0 ? perses[Random.Range(0, perses.Count)] : string.Empty;
         }
     }
 

@@ -39,6 +39,7 @@ public class CopyDrawColor : MonoBehaviour {
 
 
 	void Update() {
+		if (drawable == null) return;
 		var pos = _thisTr.localPosition;
 
 		// The colour is re-synced only while local x and y are both below 0.05.

@@ -78,7 +78,7 @@ public static class CoroutineHandler {
 				thingToDoWhile();
 			}
 			if (controller.cancel) yield break;
-			yield return null;
+			yield return new WaitForFixedUpdate();
 		}
 		thingToDoAfter();
 	}

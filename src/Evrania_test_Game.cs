@@ -58,8 +58,6 @@ public class Evrania_test_Game : MonoBehaviour {
 		GameObject persObj = null;
 		if (personTr != null) {
 			persObj = (GameObject)Instantiate (personTr.gameObject, persContainerTr);
-			if(persObj == null)	
-				return;
 			
 			// Local transform is reset so the copy sits at the container origin whatever its pool
 			// placement.
@@ -67,6 +65,8 @@ public class Evrania_test_Game : MonoBehaviour {
 			persObj.transform.localRotation = Quaternion.identity;
 			persObj.transform.localScale = Vector3.one;
 		}
+		if(persObj == null)
+			return;
 
 		var drawPersTr = persObj.transform.Find ("DRAW");
 		if (drawPersTr != null) {

@@ -562,6 +562,7 @@ public class GameController : MonoBehaviour
 
     void PlayLetterScen()
     {
+        if (_letterScenarioObj != null) Destroy(_letterScenarioObj);
         _letterScenarioObj = Instantiate(letterScenarioObj) as GameObject;
         _letterScenarioObj.SetActive(true);
     }

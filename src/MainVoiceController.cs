@@ -62,7 +62,7 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
 		_waitTime = _WaitTime;
 		_audioSource.enabled = ifBool;
 		_audioSource.clip = null;
-		_isTimePlay = ifBool;
+		_isTimePlay = ifBool && _InTimeAudioIsEnabled;
 	}
 
 	string GetAudioClipName(PlayState playState)
@@ -97,8 +97,8 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
 
 		StartCoroutine(MgCoroutineHelper.WaitThenCallback(stopCall, () =>
 		{
-			// Clips load from Sounds/<current language>/<clip name>. The wait covers the running
-			// fade, so clips don't overlap.
+			// Clips load from Sounds/<current language>/<clip name>. The wait lasts the running
+			// fade, so clips don't overlap; a fade that ends a frame later leaves this clip playing.
 			_audioSource.clip = Resources.Load("Sounds/" + AppState.instance.currentLang + "/" + GetAudioClipName(playState)) as AudioClip;
 			_audioSource.Play();
 			// The next timed prompt waits the configured delay plus the length of this clip.
@@ -125,6 +125,7 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
 	{
 		_isFade = true;
 		float startVolume = audioSource.volume;
+		AudioClip fadedClip = audioSource.clip;
 
 		while (audioSource.volume > 0)
 		{
@@ -134,10 +135,14 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
 			yield return null;
 		}
 
-		audioSource.Stop();
+		// A prompt that PlayAudio started while the fade ran its last frame is left playing.
+		if (audioSource.clip == fadedClip || audioSource.clip == null)
+		{
+			audioSource.Stop();
+			audioSource.clip = null;
+		}
 		// Volume is restored after stopping so the next clip plays at full level.
 		audioSource.volume = startVolume;
-		audioSource.clip = null;
 		_isFade = false;
 	}
 
@@ -166,6 +171,7 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
 
 	void ControlInTimeAudioFromServer()
 	{
+		StopCoroutine("WaitPlay");
 		_isTimePlay = _InTimeAudioIsEnabled;
 	}
 
@@ -228,6 +234,7 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
 	void OnDestroy()
 	{
 		GameplayDLCControl.UpdateDataFromServerEvent -= ControlInTimeAudioFromServer;
+		GameProgress.FinishGettingLangProgressEvent -= WaitAndRunInTimeAudio;
 		
 		// Checking for the key first avoids removing a listener from a table that no longer holds
 		// it.

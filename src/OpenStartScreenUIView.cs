@@ -12,12 +12,12 @@ public class OpenStartScreenUIView : OpenUIView {
     #region Implementation
 
     /// <summary>
-    /// Touches are ignored while the base view blocks them, the start screen locks touch, or a
-    /// scroll drag is in progress.
+    /// Touches are ignored while the base view blocks them, the start screen locks touch (when
+    /// listenToLockTouch is set), or a scroll drag is in progress.
     /// </summary>
     protected override bool DoBreakTouch()
     {
-        return base.DoBreakTouch() || StartScreenController.lockTouch || ReactToScrollDrag.NoTouch;
+        return base.DoBreakTouch() || (listenToLockTouch && StartScreenController.lockTouch) || ReactToScrollDrag.NoTouch;
     }
 
     #endregion

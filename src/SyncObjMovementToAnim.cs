@@ -58,8 +58,8 @@ public class SyncObjMovementToAnim : MonoBehaviour
 		if (_animIsPlaying)
 		{
 			// The position follows the clip's normalizedTime, so the move matches the animation's
-			// progress.
-			objToMoveTr.localPosition = Vector3.Lerp(_startLPos, _targetLPos, syncAnimComp[_fullAnimClipName].normalizedTime);
+			// progress; once the clip has stopped (its time reset) it ends at the target.
+			objToMoveTr.localPosition = Vector3.Lerp(_startLPos, _targetLPos, syncAnimComp.isPlaying ? syncAnimComp[_fullAnimClipName].normalizedTime : 1f);
 
 			if (_animIsPlaying && !syncAnimComp.isPlaying)
 			{

@@ -52,7 +52,7 @@ public class UITextLangSwitcher : BaseLangSwitcherFI
         }
         else
         {
-            defLangText = texts.allTexts[GlobalSingletonBehaviour<AppState>.instance.defaultLang];
+            defLangText = texts.allTexts.SafeGet(GlobalSingletonBehaviour<AppState>.instance.defaultLang, string.Empty);
         }
 
         // The separator is the verbatim two-character-pair text backslash-r-backslash-n, so a

@@ -69,6 +69,14 @@ public class GameDataTests : GameTest {
 		for (int i = 0; i < 26; i++) Assert.True(names.Add(Alphabets.GetHintVoiceoverName()));
 		Assert.Contains("Turkey_13", names);
 		Assert.Contains(Alphabets.GetHintVoiceoverName(), names);
+
+		// Letters whose characters have neither a hint nor a next-letter phrase give no name.
+		Directory.CreateDirectory(Path.Combine(dataDir, "LangData"));
+		File.WriteAllText(Path.Combine(dataDir, "LangData", "AlphabetsData.asset"), "{\"_enAlphabetContainer\":{\"letters\":[{\"letter\":\"A\",\"pers\":\"AIRPLANE\"}]}}");
+		Restart(() => Player.ResourceRoots = new[] { dataDir });
+		UseLang(MageAppUILang.en);
+		Assert.Equal(string.Empty, Alphabets.GetHintVoiceoverName());
+		Assert.Equal(string.Empty, Alphabets.CurrentLangPersWithNextPersPhrase);
 	}
 
 	[Fact]

@@ -202,5 +202,15 @@ public class GameRoundTests : GameTest {
 		Player.Run(0.6f);
 		Assert.NotNull(Find("TestStartScreen"));
 		Assert.Null(Find("PersContainer"));
+
+		// A button named after no character: nothing plays, and Home still goes back.
+		Find("KOSHKA").name = "KOSHKA (1)";
+		Tap("KOSHKA (1)");
+		Player.Run(0.6f);
+		Assert.Null(Find("DRAW(Clone)"));
+		Assert.DoesNotContain("Exception", Output);
+		Tap("HomeButton");
+		Player.Run(0.6f);
+		Assert.NotNull(Find("TestStartScreen"));
 	}
 }

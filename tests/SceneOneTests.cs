@@ -80,6 +80,15 @@ public class SceneOneTests : GameTest {
 		Player.Frame();
 		Assert.Single(Object.FindObjectsOfType<DontDestroyOnLoad>());
 		Assert.Single(Object.FindObjectsOfType<EventSystem>());
+
+		// The fixed-step helper acts at its start, then once each physics step of 0.02 s: 50 in the 30 frames of a second.
+		int steps = 0;
+		bool done = false;
+		Find<Rendania_CrossScale>("CrossScale").StartCoroutine(CoroutineHandler.DoSmthEveryFixedFrame(1f, () => steps++, () => done = true, new CoroutineHandler.WaitController()));
+		Player.Run(1f);
+		Assert.Equal(51, steps);
+		Player.Run(0.1f);
+		Assert.True(done);
 	}
 
 	[Fact]
@@ -93,6 +102,7 @@ public class SceneOneTests : GameTest {
 		Assert.Equal(intro["CameraIntro"].normalizedTime * 10, pencil.localPosition.x, 0);
 		Assert.InRange(pencil.localPosition.x, 4f, 6f);
 		Player.Run(1f);
+		Assert.Equal(new Vector3(10, 0, 0), pencil.localPosition);
 		var left = pencil.localPosition;
 		intro.Play("CameraIntro");
 		Player.Run(0.5f);

@@ -40,16 +40,34 @@ public class VoicePromptTests : GameTest {
 		Assert.False(Voice.isPlaying);
 		Player.Run(1f);
 		Assert.True(Plays("MAIN_05"));
+
+		// The in-app view opened while it plays: the view's prompt follows the fade.
+		Player.Tap(GameObject.Find("LockButton"));
+		Player.Run(0.7f);
+		Assert.True(Plays("MAIN_09"));
 	}
 
 	[Fact]
 	public void DrawMoreNeedsADelayAboveTenAndAPaintedLetter() {
-		foreach (var (delay, painted, plays) in new[] { (10, true, false), (11, false, false), (11, true, true) }) {
+		// Voiceover switched off and on again keeps to the same conditions.
+		foreach (var (delay, painted, plays, reEnabled) in new[] { (10, true, false, false), (11, false, false, false), (11, true, true, false), (11, false, false, true) }) {
 			Restart(() => { if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true); });
 			StartGame(delay, painted);
+			if (reEnabled) {
+				MainVoiceController.Instance.Enable(false);
+				MainVoiceController.Instance.Enable(true);
+			}
 			Player.Run(11.5f);
 			Assert.Equal(plays, Plays("MAIN_05"));
 		}
+
+		// A server update that turns the prompt off during its countdown: it does not come.
+		Restart(() => { if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true); });
+		StartGame(11, true);
+		Player.Run(5f);
+		GameplayDLCControl.ParseServerData(new JSONObject("{\"version\":2,\"drawMoreAudio\":\"en_10\",\"inAppAudio\":\"en_1\"}"));
+		Player.Run(7f);
+		Assert.False(Voice.isPlaying);
 	}
 
 	[Fact]

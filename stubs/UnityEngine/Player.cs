@@ -20,6 +20,7 @@ namespace UnityEngine {
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public class AsyncOperation : YieldInstruction {
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1 : 0; } }
@@ -54,6 +55,8 @@ namespace UnityEngine {
 		static bool loading;
 
 		internal static double time;
+		static double fixedTime;
+		static bool fixedStep;
 		internal static int frameCount;
 		internal static Scene activeScene;
 		public const float FrameTime = 1f / 30f;
@@ -74,7 +77,7 @@ namespace UnityEngine {
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); scenes.Clear();
 			pendingTaps.Clear(); pendingKeys.Clear(); keysUp.Clear(); guiClicks.Clear(); pendingGuiClicks.Clear();
 			pendingScene = null; loading = false;
-			time = 0; frameCount = 0; Time.timeScale = 1;
+			time = 0; fixedTime = 0; frameCount = 0; Time.timeScale = 1;
 			activeScene = new Scene(-1, "");
 			Random.rng = new System.Random(0);
 			string Env(string k) { return Environment.GetEnvironmentVariable(k); }
@@ -119,6 +122,9 @@ namespace UnityEngine {
 					var r = Invoke(b, "Start", null) as IEnumerator;
 					if (r != null && b is MonoBehaviour) StartCoroutine((MonoBehaviour)b, r, null);
 				}
+			// The physics steps of fixedDeltaTime that time has reached: coroutines waiting for one go on.
+			for (fixedStep = true; fixedTime + Time.fixedDeltaTime <= time + 1e-6; fixedTime += Time.fixedDeltaTime) StepCoroutines(false);
+			fixedStep = false;
 			keysUp.Clear(); keysUp.UnionWith(pendingKeys); pendingKeys.Clear();
 			guiClicks.Clear(); guiClicks.AddRange(pendingGuiClicks); pendingGuiClicks.Clear();
 			foreach (var go in pendingTaps.ToArray())
@@ -318,6 +324,7 @@ namespace UnityEngine {
 		}
 		static bool Ready(Coroutine c, bool endOfFrame) {
 			var w = c.waitFor;
+			if (w is WaitForFixedUpdate || fixedStep) return w is WaitForFixedUpdate && fixedStep;
 			if (w is WaitForEndOfFrame) return endOfFrame;
 			if (endOfFrame) return false;
 			if (w == null) return c.steppedFrame < frameCount;
