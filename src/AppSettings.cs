@@ -403,9 +403,8 @@ public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerial
         if (_shortBundleIds == null) {
            __InitShortBundlesId();
         }
-        // Here the freemium id is chosen when the model is on and the edition is freemium, the
-        // opposite condition from fullVersionAppId.
-        return usingLiteFullModel && activeAppType == MageAppType.freemium ? _shortBundleIds[MageAppType.freemium] : _shortBundleIds[MageAppType.paid]; 
+        // The same edition as fullVersionAppId.
+        return usingLiteFullModel || activeAppType != MageAppType.freemium ? _shortBundleIds[MageAppType.paid] : _shortBundleIds[MageAppType.freemium]; 
       }
     }
 

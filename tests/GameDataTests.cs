@@ -13,6 +13,8 @@ public class GameDataTests : GameTest {
 		Assert.Equal(MageAppType.freemium, info.activeAppType);
 		Assert.Equal("com.example.letters.freemium", info.bundleIdentifier);
 		Assert.Equal("com.example.letters.paid", info.GetBundleIdentifier(MageAppType.paid));
+		// The full version's short id and app id name the same edition.
+		Assert.Equal("com.example." + info.fullVersionShortBundleId, info.fullVersionAppId);
 		Assert.Equal("1.2.0.0", info.bundleVersion);
 		Assert.True(AppSettings.instance.ui.supportedLang[MageAppUILang.ru]);
 		Assert.False(AppSettings.instance.ui.supportedLang[MageAppUILang.de]);
