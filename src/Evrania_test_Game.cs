@@ -57,7 +57,7 @@ public class Evrania_test_Game : MonoBehaviour {
 		var personTr = persPool.Find(persName);
 		GameObject persObj = null;
 		if (personTr != null) {
-			persObj = (GameObject)Instantiate (personTr.gameObject, persContainerTr);
+			persObj = Instantiate (personTr.gameObject, persContainerTr);
 			
 			// Local transform is reset so the copy sits at the container origin whatever its pool
 			// placement.

@@ -563,7 +563,7 @@ public class GameController : MonoBehaviour
     void PlayLetterScen()
     {
         if (_letterScenarioObj != null) Destroy(_letterScenarioObj);
-        _letterScenarioObj = Instantiate(letterScenarioObj) as GameObject;
+        _letterScenarioObj = Instantiate(letterScenarioObj);
         _letterScenarioObj.SetActive(true);
     }
 
@@ -828,7 +828,7 @@ public class GameController : MonoBehaviour
 
         // A fresh copy of the PLAY scenario is used each time, so the edited original can be run
         // again for later replays.
-        _playPersScenCopyObj = Instantiate(_playPersScenObj) as GameObject;
+        _playPersScenCopyObj = Instantiate(_playPersScenObj);
         _playPersScenCopyObj.SetActive(true);
         _playPersScenCopyObj.GetComponent<ScenarioPlayer>().enabled = true;
         _playPers = true;

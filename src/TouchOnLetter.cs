@@ -27,7 +27,7 @@ public class TouchOnLetter : ButtonWidget
         
 		    if (perspectivePrefabInGrid != null)
 			{
-				scen = Instantiate(perspectivePrefabInGrid.gameObject) as GameObject;
+				scen = Instantiate(perspectivePrefabInGrid.gameObject);
 				scen.SetActive(true);
 			}
 
