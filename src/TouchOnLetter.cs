@@ -23,11 +23,11 @@ public class TouchOnLetter : ButtonWidget
         if (scen == null)
         {
             ScenarioUtilsProxy.FadeAllSounds(0.2f, 0);
-      		var perspectivePrefabInGrid = gameObject.GetComponentInChildren<PersParamsInGrid>(true);
+      		var persPrefabInGrid = gameObject.GetComponentInChildren<PersParamsInGrid>(true);
         
-		    if (perspectivePrefabInGrid != null)
+		    if (persPrefabInGrid != null)
 			{
-				scen = Instantiate(perspectivePrefabInGrid.gameObject);
+				scen = Instantiate(persPrefabInGrid.gameObject);
 				scen.SetActive(true);
 			}
 
