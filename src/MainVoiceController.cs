@@ -56,13 +56,13 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
 	/// <summary>
 	/// Stops any pending prompt countdown and restarts it from the configured delay.
 	/// </summary>
-	void ResetAll(bool ifBool)
+	void ResetAll(bool isEnable)
 	{
 		StopCoroutine("WaitPlay");
 		_waitTime = _WaitTime;
-		_audioSource.enabled = ifBool;
+		_audioSource.enabled = isEnable;
 		_audioSource.clip = null;
-		_isTimePlay = ifBool && _InTimeAudioIsEnabled;
+		_isTimePlay = isEnable && _InTimeAudioIsEnabled;
 	}
 
 	string GetAudioClipName(PlayState playState)
