@@ -861,8 +861,8 @@ public class GameController : MonoBehaviour
             menu.CollisionMode = SpriteGUIWidget.CollisionModes.None;
         }
 
-        ScenarioPlayer[] array = FindObjectsOfType<ScenarioPlayer>();
-        foreach (ScenarioPlayer scenPlayer in array)
+        ScenarioPlayer[] scenPlayers = FindObjectsOfType<ScenarioPlayer>();
+        foreach (ScenarioPlayer scenPlayer in scenPlayers)
         {
             // Every scenario player is deactivated so no scripted step can change the screen while
             // leaving.
