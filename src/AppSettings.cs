@@ -377,9 +377,7 @@ public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerial
     /// setting.
     /// </summary>
     public string GetFullVersionUri() {
-      string fullVersAppId = string.Empty;
-      fullVersAppId = GetBundleIdentifier(MageAppType.paid);
-      return MgCommonUtils.GetAppStoreUri(fullVersAppId);
+      return MgCommonUtils.GetAppStoreUri(GetBundleIdentifier(MageAppType.paid));
     }
 
     [NonSerialized]
@@ -490,9 +488,7 @@ public partial class AppSettings : BaseScriptableObject<FullInspector.FullSerial
           _splitBinary = new Dictionary<MageAppType, bool>().DefValueForEnumKey(false);
         }
 
-        bool val = _splitBinary.SafeGet(_activeAppType, false);
-
-        return val;
+        return _splitBinary.SafeGet(_activeAppType, false);
       } 
       private set { 
         if (_splitBinary == null) {
