@@ -114,18 +114,18 @@ public class AppDataLoader : DLCLoader
             return;
         }
 
-        string initTest = UnityEngine.RemoteSettings.GetString(RemoteSettingsWrapper.GetPlatformDependantKey(_KEY_CODE_VERSION_S), string.Empty);
+        string remoteCodeVersion = UnityEngine.RemoteSettings.GetString(RemoteSettingsWrapper.GetPlatformDependantKey(_KEY_CODE_VERSION_S), string.Empty);
 
         // No download when the remote key is missing or matches the stored version; for example, a
         // stored "3" and a remote "3" return here.
-        if (string.IsNullOrEmpty(initTest) || (!string.IsNullOrEmpty(_codeVersion) && _codeVersion == initTest))
+        if (string.IsNullOrEmpty(remoteCodeVersion) || (!string.IsNullOrEmpty(_codeVersion) && _codeVersion == remoteCodeVersion))
         {
             return;
         }
 
         // Set before the download starts, so a repeat call in the same session will not queue a
         // second download for the same version.
-        _codeVersion = initTest;
+        _codeVersion = remoteCodeVersion;
 
         string serverFileName = app.customDLC.fileName;
 
