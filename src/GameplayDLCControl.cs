@@ -80,8 +80,8 @@ public static class GameplayDLCControl {
         // disappears here too.
         _inAppAudioLangValues = new Dictionary<MageAppUILang, bool>();
         string serializedString = MgLocalPrefsWrapper.GetString(GetPrefKeyName(_KEY_IN_APP_AUDIO_STRING_SL), string.Empty, _GameplayDLCSettings.logMessages);
-        var tmpDict = StringTools.ParseStringIntoLangDictionary<bool>(serializedString, '_');
-        foreach (var pair in tmpDict) {
+        var storedInAppAudio = StringTools.ParseStringIntoLangDictionary<bool>(serializedString, '_');
+        foreach (var pair in storedInAppAudio) {
             _inAppAudioLangValues.Add(pair.Key, pair.Value);
         }
         if (_GameplayDLCSettings.logMessages && Debug.isDebugBuild) {
@@ -91,8 +91,8 @@ public static class GameplayDLCControl {
         }
         _drawMoreAudioLangValues = new Dictionary<MageAppUILang, int>();
         serializedString = MgLocalPrefsWrapper.GetString(GetPrefKeyName(_KEY_DRAW_MORE_AUDIO_STRING_SL), string.Empty, _GameplayDLCSettings.logMessages);
-        var tmpDictB = StringTools.ParseStringIntoLangDictionary<int>(serializedString, '_');
-        foreach (var pair in tmpDictB) {
+        var storedDrawMoreDelays = StringTools.ParseStringIntoLangDictionary<int>(serializedString, '_');
+        foreach (var pair in storedDrawMoreDelays) {
             _drawMoreAudioLangValues.Add(pair.Key, pair.Value);
         }
         if (_GameplayDLCSettings.logMessages && Debug.isDebugBuild) {
@@ -120,12 +120,12 @@ public static class GameplayDLCControl {
         // Only languages switched on in the UI settings get an entry. A supported language absent
         // from the server data gets true, and server entries for unsupported languages are
         // dropped.
-        var tmpDictA = LAJsonHelper.ParseJsonStringIntoLangDictionary<bool>(inputJsonObj[_KEY_IN_APP_AUDIO_STRING_SL], '_');
+        var serverInAppAudio = LAJsonHelper.ParseJsonStringIntoLangDictionary<bool>(inputJsonObj[_KEY_IN_APP_AUDIO_STRING_SL], '_');
         _inAppAudioLangValues = new Dictionary<MageAppUILang, bool>();
         foreach (var curPair in AppSettings.instance.ui.supportedLang) {
             if (curPair.Value == true) {
-                if (tmpDictA.ContainsKey(curPair.Key)) {
-                    _inAppAudioLangValues.Add(curPair.Key, tmpDictA[curPair.Key]);
+                if (serverInAppAudio.ContainsKey(curPair.Key)) {
+                    _inAppAudioLangValues.Add(curPair.Key, serverInAppAudio[curPair.Key]);
                 } else {
                     _inAppAudioLangValues.Add(curPair.Key, true);
                 }
@@ -138,21 +138,21 @@ public static class GameplayDLCControl {
         }
         // Bools are stored as ints so the same lang-dictionary string format is used for both
         // keys.
-        var tmpIntDictA = new Dictionary<MageAppUILang, int>();
+        var inAppAudioAsInts = new Dictionary<MageAppUILang, int>();
         foreach (var pair in _inAppAudioLangValues) {
-            tmpIntDictA.Add(pair.Key, MgLocalPrefsWrapper.ConvertBoolToInt(pair.Value));
+            inAppAudioAsInts.Add(pair.Key, MgLocalPrefsWrapper.ConvertBoolToInt(pair.Value));
         }
-        string serializedString = StringTools.MergeLangDictionaryIntoString<int>(tmpIntDictA, "_");
+        string serializedString = StringTools.MergeLangDictionaryIntoString<int>(inAppAudioAsInts, "_");
         // An empty result (no supported languages) leaves the previous stored string untouched.
         if (!string.IsNullOrEmpty(serializedString)) {
             MgLocalPrefsWrapper.SaveString(GetPrefKeyName(_KEY_IN_APP_AUDIO_STRING_SL), serializedString, _GameplayDLCSettings.logMessages);
         }
-        var tmpDictB = LAJsonHelper.ParseJsonStringIntoLangDictionary<int>(inputJsonObj[_KEY_DRAW_MORE_AUDIO_STRING_SL], '_');
+        var serverDrawMoreDelays = LAJsonHelper.ParseJsonStringIntoLangDictionary<int>(inputJsonObj[_KEY_DRAW_MORE_AUDIO_STRING_SL], '_');
         _drawMoreAudioLangValues = new Dictionary<MageAppUILang, int>();
         foreach (var curPair in AppSettings.instance.ui.supportedLang) {
             if (curPair.Value == true) {
-                if (tmpDictB.ContainsKey(curPair.Key)) {
-                    _drawMoreAudioLangValues.Add(curPair.Key, tmpDictB[curPair.Key]);
+                if (serverDrawMoreDelays.ContainsKey(curPair.Key)) {
+                    _drawMoreAudioLangValues.Add(curPair.Key, serverDrawMoreDelays[curPair.Key]);
                 } else {
                     // Missing languages get the default 45, which is above the minimum and so
                     // enables the audio.
