@@ -214,9 +214,9 @@ public static class RateUIViewDLCControl {
             return;
         }
         // A missing "enabled" value counts as true.
-        bool boolA = LAJsonHelper.ParseJsonBool(inputJsonObj[_KEY_VIEW_IS_ENABLED_SL], _DEFAULT_ENABLED_SL);
-        if (boolA != _viewIsEnabled_S) {
-            _viewIsEnabled_S = boolA;
+        bool serverViewIsEnabled = LAJsonHelper.ParseJsonBool(inputJsonObj[_KEY_VIEW_IS_ENABLED_SL], _DEFAULT_ENABLED_SL);
+        if (serverViewIsEnabled != _viewIsEnabled_S) {
+            _viewIsEnabled_S = serverViewIsEnabled;
             MgLocalPrefsWrapper.SaveBool(GetPrefKeyName(_KEY_VIEW_IS_ENABLED_SL), _viewIsEnabled_S, _RateAppSettings.logMessages);
         }
         // While disabled, the rest of the block, including mode and frequencies, is not applied.
@@ -229,12 +229,12 @@ public static class RateUIViewDLCControl {
         bool isStringOutOfSync = false;
         // The server list is authoritative: stored languages it omits are removed, and its values
         // override or add entries.
-        var tmpDict = LAJsonHelper.ParseJsonStringIntoLangDictionary<bool>(inputJsonObj["systemLangs"], '_');
+        var serverLangSwitches = LAJsonHelper.ParseJsonStringIntoLangDictionary<bool>(inputJsonObj["systemLangs"], '_');
         // Removals are collected first because a dictionary cannot be changed while being
         // enumerated.
         List<MageAppUILang> removedLangs = new List<MageAppUILang>();
         foreach (var pair in _langSwitches_S) {
-            if (tmpDict.ContainsKey(pair.Key) == false) {
+            if (serverLangSwitches.ContainsKey(pair.Key) == false) {
                 removedLangs.Add(pair.Key);
             }
         }
@@ -242,7 +242,7 @@ public static class RateUIViewDLCControl {
             _langSwitches_S.Remove(removedLang);
             isStringOutOfSync = true;
         }
-        foreach (var pair in tmpDict) {
+        foreach (var pair in serverLangSwitches) {
             if (_langSwitches_S.ContainsKey(pair.Key)) {
                 if (_langSwitches_S[pair.Key] != pair.Value) {
                     _langSwitches_S[pair.Key] = pair.Value;
@@ -260,11 +260,11 @@ public static class RateUIViewDLCControl {
         }
         // Prefs are rewritten only when something actually changed.
         if (isStringOutOfSync) {
-            Dictionary<MageAppUILang, int> tmpIntDict = new Dictionary<MageAppUILang, int>();
+            Dictionary<MageAppUILang, int> langSwitchesAsInts = new Dictionary<MageAppUILang, int>();
             foreach (var pair in _langSwitches_S) {
-                tmpIntDict.Add(pair.Key, MgLocalPrefsWrapper.ConvertBoolToInt(pair.Value));
+                langSwitchesAsInts.Add(pair.Key, MgLocalPrefsWrapper.ConvertBoolToInt(pair.Value));
             }
-            string serializedString = StringTools.MergeLangDictionaryIntoString<int>(tmpIntDict, "_");
+            string serializedString = StringTools.MergeLangDictionaryIntoString<int>(langSwitchesAsInts, "_");
             MgLocalPrefsWrapper.SaveString(GetPrefKeyName(_KEY_LANG_SWITCHES_STRING_L), serializedString, _RateAppSettings.logMessages);
         }
         ViewMode mode = LAJsonHelper.ParseJsonEnum<ViewMode>(inputJsonObj[_KEY_MODE_SL], _DEFAULT_MODE_SL);
@@ -275,16 +275,16 @@ public static class RateUIViewDLCControl {
             SetIsStartFrequencyFlag(true);
             RestartFrequencyCounter();
         }
-        int intA = LAJsonHelper.ParseJsonInt(inputJsonObj[_KEY_REGULAR_FREQUENCY_SL], _DEFAULT_REGULAR_FREQUENCY_SL);
-        if (intA != _regularFrequency_S) {
-            _regularFrequency_S = intA;
-            MgLocalPrefsWrapper.SaveInt(GetPrefKeyName(_KEY_REGULAR_FREQUENCY_SL), intA, _RateAppSettings.logMessages);
+        int serverFrequency = LAJsonHelper.ParseJsonInt(inputJsonObj[_KEY_REGULAR_FREQUENCY_SL], _DEFAULT_REGULAR_FREQUENCY_SL);
+        if (serverFrequency != _regularFrequency_S) {
+            _regularFrequency_S = serverFrequency;
+            MgLocalPrefsWrapper.SaveInt(GetPrefKeyName(_KEY_REGULAR_FREQUENCY_SL), serverFrequency, _RateAppSettings.logMessages);
         }
         if (_isStartFrequency_L) {
-            intA = LAJsonHelper.ParseJsonInt(inputJsonObj[_KEY_START_FREQUENCY_SL], _DEFAULT_START_FREQUENCY_SL);
-            if (intA != _startFrequency_S) {
-                _startFrequency_S = intA;
-                MgLocalPrefsWrapper.SaveInt(GetPrefKeyName(_KEY_START_FREQUENCY_SL), intA, _RateAppSettings.logMessages);
+            serverFrequency = LAJsonHelper.ParseJsonInt(inputJsonObj[_KEY_START_FREQUENCY_SL], _DEFAULT_START_FREQUENCY_SL);
+            if (serverFrequency != _startFrequency_S) {
+                _startFrequency_S = serverFrequency;
+                MgLocalPrefsWrapper.SaveInt(GetPrefKeyName(_KEY_START_FREQUENCY_SL), serverFrequency, _RateAppSettings.logMessages);
             }
         }
     }
