@@ -69,8 +69,7 @@ public static class RateUIViewDLCControl {
         get {
             // Once the user has rated, or on TV with TV disabled, no local or server data is
             // processed any more.
-            bool did = _userHasRatedThisApp_L || (SysUtilsProxy.isTV && AppSettings.instance.rate.disabledForTV);
-            return did;
+            return _userHasRatedThisApp_L || (SysUtilsProxy.isTV && AppSettings.instance.rate.disabledForTV);
         }
     }
 
