@@ -126,13 +126,13 @@ public static class RateUIViewDLCControl {
 
     private static void ResetLocalData() {
         MgLocalPrefsWrapper.ResetBool(GetPrefKeyName(_KEY_USER_HAS_RATED_L), false, _RateAppSettings.logMessages);
-        MgLocalPrefsWrapper.ResetInt(GetPrefKeyName(_KEY_VIEW_OPENING_COUNT_L), 0, _RateAppSettings.logMessages);
+        MgLocalPrefsWrapper.ResetInt(GetPrefKeyName(_KEY_VIEW_OPENING_COUNT_L), _DEFAULT_VIEW_OPENING_COUNT_L, _RateAppSettings.logMessages);
         MgLocalPrefsWrapper.ResetBool(GetPrefKeyName(_KEY_VIEW_IS_ENABLED_SL), true, _RateAppSettings.logMessages);
         MgLocalPrefsWrapper.ResetString(GetPrefKeyName(_KEY_LANG_SWITCHES_STRING_L), string.Empty, _RateAppSettings.logMessages);
         MgLocalPrefsWrapper.ResetEnum<ViewMode>(GetPrefKeyName(_KEY_MODE_SL), ViewMode.SafeShort, _RateAppSettings.logMessages);
-        MgLocalPrefsWrapper.ResetInt(GetPrefKeyName(_KEY_REGULAR_FREQUENCY_SL), 5, _RateAppSettings.logMessages);
+        MgLocalPrefsWrapper.ResetInt(GetPrefKeyName(_KEY_REGULAR_FREQUENCY_SL), _DEFAULT_REGULAR_FREQUENCY_SL, _RateAppSettings.logMessages);
         MgLocalPrefsWrapper.ResetBool(GetPrefKeyName(_KEY_IS_START_FREQUENCY_L), true, _RateAppSettings.logMessages);
-        MgLocalPrefsWrapper.ResetInt(GetPrefKeyName(_KEY_START_FREQUENCY_SL), 3, _RateAppSettings.logMessages);
+        MgLocalPrefsWrapper.ResetInt(GetPrefKeyName(_KEY_START_FREQUENCY_SL), _DEFAULT_START_FREQUENCY_SL, _RateAppSettings.logMessages);
         DataBlockVersion.ResetLocalData(DATA_BLOCK_NAME_SL);
     }
 
