@@ -60,10 +60,10 @@ public class UA_LangSwitchesCounter : GlobalSingletonBehaviour<UA_LangSwitchesCo
             string langType = ((int)lang >= (int)MageAppUILang.ko) ? "ko+" : "en-zh";
             // The event name looks like "rennovia.cp.activeLangTimer.ko+". The language name is the
             // parameter key and the bucket is its value.
-            string suffix = "rennovia.cp." + eventSuffix + "." + langType;
+            string eventName = "rennovia.cp." + eventSuffix + "." + langType;
             var pars = new Dictionary<string, object>();
             pars.Add(lang.ToString(), eventValue);
-            UnityEngine.Analytics.Analytics.CustomEvent(suffix, pars);
+            UnityEngine.Analytics.Analytics.CustomEvent(eventName, pars);
         }
     }
 
