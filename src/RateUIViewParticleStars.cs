@@ -53,8 +53,8 @@ public class RateUIViewParticleStars : MonoBehaviour {
 
                     // Loaded from Resources by name: animClipName must match a clip under
                     // "Sounds/".
-                    AudioClip tmp = Resources.Load("Sounds/" + animClipName) as AudioClip;
-                    AudioSource.PlayClipAtPoint( tmp, new Vector3(0f, 0f, Camera.main.nearClipPlane + 10f) );
+                    AudioClip clip = Resources.Load("Sounds/" + animClipName) as AudioClip;
+                    AudioSource.PlayClipAtPoint( clip, new Vector3(0f, 0f, Camera.main.nearClipPlane + 10f) );
                 }
 
             } 
@@ -67,9 +67,9 @@ public class RateUIViewParticleStars : MonoBehaviour {
 
                     Transform effectObj = otherEffectsObj.transform.GetChild(i);
                     if( effectObj != null ) {
-                        ParticleSystem obj = effectObj.GetComponent<ParticleSystem>();
-                        if( obj != null ) {
-                            obj.Play(true);
+                        ParticleSystem particles = effectObj.GetComponent<ParticleSystem>();
+                        if( particles != null ) {
+                            particles.Play(true);
                         }
                     }
                 }
