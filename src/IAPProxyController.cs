@@ -297,7 +297,7 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>, 
         string uri = uiPrefabs.SafeGetByDefKey(GlobalSingletonBehaviour<AppState>.instance.currentLang, AppSettings.instance.ui.defaultLang);
         GameObject prefab = Resources.Load(uri) as GameObject;
         if (prefab == null) return false;
-        _iapUIViewInstance = Instantiate(prefab) as GameObject;
+        _iapUIViewInstance = Instantiate(prefab);
         _iapUIViewMode = AppSettings.instance.iap.uiViewMode;
         GlobalSingletonBehaviour<AppState>.instance.uiViewMode |= _iapUIViewMode;
         _iapUIViewInstance.name = prefab.name;
