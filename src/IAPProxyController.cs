@@ -332,14 +332,14 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>, 
         ResetState();
         AppState appState = GlobalSingletonBehaviour<AppState>.instance;
         appState.uiViewMode &= ~_iapUIViewMode;
-        bool hasUI = _iapUIViewMode != MageAppUIViewMode.none ? false : true;
+        bool noUIView = _iapUIViewMode != MageAppUIViewMode.none ? false : true;
         _iapUIViewMode = MageAppUIViewMode.none;
         if (_iapUIViewInstance != null)
         {
             UnityEngine.Object.Destroy(_iapUIViewInstance);
             _iapUIViewInstance = null;
         }
-        return hasUI;
+        return noUIView;
     }
     #endregion
 }
