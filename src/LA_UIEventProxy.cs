@@ -136,7 +136,7 @@ public class LA_UIEventProxy : MonoBehaviour {
 	/// Bool overload so the same close handler fits an event that passes a bool; the value is
 	/// ignored.
 	/// </summary>
-	protected virtual void OnIapAfterCloseUIView (bool boolValue) {
+	protected virtual void OnIapAfterCloseUIView (bool refreshedPurchases) {
 		OnIapAfterCloseUIView ();
 	}
 
