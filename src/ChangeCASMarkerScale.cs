@@ -19,7 +19,7 @@ public class ChangeCASMarkerScale : MonoBehaviour {
 		// down.
 		_markerScaleValue = GUI.VerticalSlider(new Rect(Screen.width*0.01f ,  Screen.height*0.2f , Screen.width*0.1f, Screen.height*0.8f), _markerScaleValue, 0.1f, 5.0f); 
 			
-		GUI.skin.button.fontSize = (int)75;
+		GUI.skin.button.fontSize = 75;
 		GUI.skin.button.alignment = TextAnchor.MiddleLeft;
 		GUI.Button (new Rect (Screen.width*0.07f, Screen.height*0.8f, Screen.width*0.2f, Screen.height*0.2f), _markerScaleValue.ToString());
 		// Applied on every GUI event, so the analyser follows the slider at once.

@@ -23,10 +23,10 @@ public class GUIScreenFaderController : GlobalSingletonBehaviour<GUIScreenFaderC
                 var go = GameObject.Find(objName);
                 if (go == null)
                 {
-                    go = Resources.Load<GameObject>("UI/GUIScreenFader") as GameObject;
+                    go = Resources.Load<GameObject>("UI/GUIScreenFader");
                     if (go != null)
                     {
-                        go = Instantiate(go) as GameObject;
+                        go = Instantiate(go);
 
                         if (go != null)
                             go.name = objName;
