@@ -46,8 +46,7 @@ namespace UnityEngine {
 			return Instantiate(original, position, rotation, null);
 		}
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object {
-			var copy = (T)Player.Instantiate(original, parent, false, tr => { tr.position = position; tr.rotation = rotation; });
-			return copy;
+			return (T)Player.Instantiate(original, parent, false, tr => { tr.position = position; tr.rotation = rotation; });
 		}
 		public static Object Instantiate(Object original) { return Player.Instantiate(original, null, false); }
 
