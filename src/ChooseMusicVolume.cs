@@ -54,14 +54,14 @@ public class ChooseMusicVolume : MonoBehaviour
     {
         // Default volume is 0.6 when nothing is saved. The value is saved only when this object is
         // destroyed.
-        var tmpValue = PlayerPrefs.GetFloat("bckgMusicVolume", 0.6f);
+        var savedVolume = PlayerPrefs.GetFloat("bckgMusicVolume", 0.6f);
 
         if (slider != null)
         {
-            slider.value = tmpValue;
+            slider.value = savedVolume;
         }
 
-        UpdateVolume(tmpValue);
+        UpdateVolume(savedVolume);
     }
 
     void OnDestroy()

@@ -24,14 +24,14 @@ public class ChoosePaintVolume : MonoBehaviour
     void Start()
     {
         // Stored under "paintVolume", which SetPaintVolume reads with the same 0.5 default.
-        var tmpValue = PlayerPrefs.GetFloat("paintVolume", 0.5f);
+        var savedVolume = PlayerPrefs.GetFloat("paintVolume", 0.5f);
 
         if (slider != null)
         {
-            slider.value = tmpValue;
+            slider.value = savedVolume;
         }
 
-        UpdateVolume(tmpValue);
+        UpdateVolume(savedVolume);
     }
 
     void OnDestroy()
