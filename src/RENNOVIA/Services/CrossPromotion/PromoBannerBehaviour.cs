@@ -149,7 +149,7 @@ namespace RENNOVIA.Services.CrossPromotion {
 			CloseUIView closeView = gameObject.GetComponentInChildren<CloseUIView>();
 			// The locker is created here, after bounds are known; AdaptToScreenSize and Hide need
 			// it and fail if called earlier.
-			_lockerObj = (GameObject)Instantiate(CrossBundlesLoader._bannerLockScreen, closeView.transform);
+			_lockerObj = Instantiate(CrossBundlesLoader._bannerLockScreen, closeView.transform);
 
 			// do the locking
 			_lockerObj.transform.localScale = Vector3.one;
