@@ -111,10 +111,10 @@ namespace RENNOVIA.Services.CrossPromotion
                 if (ProgressOccured != null)
                 {
                     // Notify that some bytes are downloaded
-                    Dictionary<string, string> dict = request.request.GetResponseHeaders();
+                    Dictionary<string, string> responseHeaders = request.request.GetResponseHeaders();
                     string contentLength;
 
-                    if (dict != null && dict.TryGetValue("Content-Length", out contentLength))
+                    if (responseHeaders != null && responseHeaders.TryGetValue("Content-Length", out contentLength))
                     {
                         // Progress is the ratio of bytes downloaded so far to the Content-Length
                         // header. For example, 512000 of 1024000 bytes gives 0.5. Without the header
