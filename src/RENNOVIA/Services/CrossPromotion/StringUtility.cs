@@ -56,12 +56,12 @@ namespace RENNOVIA.Services.CrossPromotion
 			int lastIndexOfUnity		= bundleName.IndexOf(".unity3d", System.StringComparison.CurrentCultureIgnoreCase);
 			if (lastIndexOfUnity == -1)
 				return MageAppUILang.none;
-			int lastLetterInWord		= bundleName.LastIndexOf(@"-", System.StringComparison.CurrentCultureIgnoreCase);
-			if (lastLetterInWord == -1)
+			int lastDashIndex			= bundleName.LastIndexOf(@"-", System.StringComparison.CurrentCultureIgnoreCase);
+			if (lastDashIndex == -1)
 				return MageAppUILang.none;
 			// If the last '-' comes after ".unity3d", the length is negative and Substring throws
 			// outside the try block.
-			string langStr				= bundleName.Substring(lastLetterInWord + 1, lastIndexOfUnity - lastLetterInWord - 1);
+			string langStr				= bundleName.Substring(lastDashIndex + 1, lastIndexOfUnity - lastDashIndex - 1);
 			try
 			{
 				return MgUnityExtension.ConverToEnum<MageAppUILang>(langStr);
