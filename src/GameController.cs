@@ -233,8 +233,8 @@ public class GameController : MonoBehaviour
         string[] persLines = sp.source_code.lines;
         List<string> newPersLines = new List<string>(persLines);
         string tabStr = string.Empty;
-        string lastAnimLine = string.Empty;
-        bool lastAnimInsertFound = false;
+        string lastVoiceLine = string.Empty;
+        bool voiceLineFound = false;
         for (i = 0; i < persLines.Length; i++)
         {
             // Turkey voice files sit one number later, so its anchor is "_03" where the other
@@ -245,8 +245,8 @@ public class GameController : MonoBehaviour
                 persLines[i].Contains("Turkey") &&
                 persLines[i].Contains("voice") && persLines[i].Contains("_03"))
             {
-                lastAnimLine = persLines[i];
-                tabStr = ScenarioTools.GetLineTab(lastAnimLine);
+                lastVoiceLine = persLines[i];
+                tabStr = ScenarioTools.GetLineTab(lastVoiceLine);
                 // The matched voice line is removed and a hint setactive line takes its slot. The
                 // voice line itself moves into the hint scenario below, played with sync=1.
                 newPersLines.RemoveAt(i);
@@ -255,9 +255,9 @@ public class GameController : MonoBehaviour
                 newLine = ScenarioTools.InvertSetactiveCommand(newLine, 1);
                 newPersLines.Insert(i, tabStr + newLine);
 
-                lastAnimInsertFound = true;
+                voiceLineFound = true;
             }
-            else if (lastAnimInsertFound && persLines[i].Contains("voice"))
+            else if (voiceLineFound && persLines[i].Contains("voice"))
             {
                 // If the preceding line opens an "if [" block, the two hide lines go above it.
                 // That way the hint is switched off whether or not the conditional voice line
@@ -281,9 +281,9 @@ public class GameController : MonoBehaviour
             if (hintLines[i].Contains("!----INSERTION_01"))
             {
                 tabStr = ScenarioTools.GetLineTab(hintLines[i]);
-                // lastAnimLine stays empty if the draw scenario had no matching voice line. In
+                // lastVoiceLine stays empty if the draw scenario had no matching voice line. In
                 // that case this writes only the tab and " sync=1".
-                newHintLines[i] = tabStr + ScenarioTools.RemoveLineTab(lastAnimLine) + " sync=1";
+                newHintLines[i] = tabStr + ScenarioTools.RemoveLineTab(lastVoiceLine) + " sync=1";
                 newHintLines.Insert(i + 1, tabStr + "wait 0.2");
             }
             else if (hintLines[i].Contains("!----INSERTION_02"))
@@ -304,8 +304,8 @@ public class GameController : MonoBehaviour
         List<string> newLines = new List<string>(lines);
 
         string tabStr = string.Empty;
-        string lastAnimLine = string.Empty;
-        bool lastAnimInsertFound = false;
+        string lastVoiceName = string.Empty;
+        bool voiceLineFound = false;
 
         // This voice number is two below the letter's intro index. For example, an intro index of
         // 5 gives "_03". Numbers under 10 are zero-padded to two digits.
@@ -342,27 +342,27 @@ public class GameController : MonoBehaviour
                 {
                     if (lineSeparated[j].Contains(voiceStr))
                     {
-                        lastAnimLine = lineSeparated[j];
+                        lastVoiceName = lineSeparated[j];
                         break;
                     }
                 }
 
-                lastAnimInsertFound = true;
+                voiceLineFound = true;
             }
-            else if (lastAnimInsertFound)
+            else if (voiceLineFound)
             {
                 if (lines[i].Contains("nested"))
                 {
                     // The wait covers the voice length plus 0.2 s. With voiceovers off, another
                     // 0.9 s is added so the pacing is similar without sound.
-                    float extraWait = ScenarioTools.GetVoiceoverLength(lastAnimLine) + 0.2f;
+                    float extraWait = ScenarioTools.GetVoiceoverLength(lastVoiceName) + 0.2f;
                     if (!PersVoiceoverState.IsEnabled)
                     {
                         extraWait += 0.9f;
                     }
 
                     newLines.Insert(i, tabStr + "wait " + extraWait);
-                    lastAnimInsertFound = false;
+                    voiceLineFound = false;
                 }
             }
             else if (lines[i].Contains(ScenarioUtilsProxy.EndDrawVariableName))
